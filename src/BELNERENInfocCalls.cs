@@ -443,7 +443,7 @@ internal static class BELNERENInfocCalls
         click_add = 5,
         belated_ads_scene = 6,
     }
-    public static void Ads(AdsScene scene, AdsType ad_type, AdsAction action, bool commercial, int ad_times, string remark, int errorcode)
+    public static void Ads(AdsScene scene, AdsType ad_type, AdsAction action, bool commercial, int ad_times, string remark = "", int errorcode = 0)
     {
         var parameters = new Dictionary<string, string>();
 

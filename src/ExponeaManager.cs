@@ -108,7 +108,7 @@ public class ExponeaManager : MonoBehaviour
 
             int lastAttemptLevelID = GameDataManager.PlayerPrefsGetInt("lastAttemptLevelID", -1);
             int lastAttemptSessionNr = GameDataManager.PlayerPrefsGetInt("lastAttemptSessionNr", -1);
-            int sessionNr = GameDataManager.PlayerPrefsGetInt("sessionNr", 1);
+            int sessionNr = GameDataManager.GetInt(GameDataManager.PrefsType.SessionNumber, 1);
 
             if (lastAttemptLevelID != GameManager.Instance.currentLevelID)
             {
@@ -137,7 +137,7 @@ public class ExponeaManager : MonoBehaviour
             int attemptsTotal = GameDataManager.PlayerPrefsGetInt("attemptTotal" + GameManager.Instance.currentLevelID, 0);
             attemptsTotal++;
             GameDataManager.PlayerPrefsSetInt("attemptTotal" + GameManager.Instance.currentLevelID, attemptsTotal);
-            int sessionNr = PlayerPrefs.GetInt("sessionNr", 1);
+            int sessionNr = GameDataManager.GetInt(GameDataManager.PrefsType.SessionNumber, 1);
 
             if (lastAttemptLevelID == GameManager.Instance.currentLevelID)
             {
@@ -700,6 +700,7 @@ public class ExponeaManager : MonoBehaviour
             case Event.run_out_of_lives:
                 break;
         }
+        ZenroraExponeaLib.Exponea.TrackEvent(eventType.ToString(), dict);
     }
 
     void EditorDebugLogEvent(string eventName, Dictionary<string, object> dict)
@@ -733,6 +734,7 @@ public class ExponeaManager : MonoBehaviour
         dict["mission_level_type"] = extreme ? "extreme" : "normal";
         dict["mission_reward"] = mission_reward;
         dict["action_type"] = action_type.ToString();
+        ZenroraExponeaLib.Exponea.TrackEvent(Event.mission_interaction.ToString(), dict);
     }
 
     public void TrackRewardEvent(RewardName name, RewardCauseType cause, int amount)
@@ -748,6 +750,7 @@ public class ExponeaManager : MonoBehaviour
         dict["cause"] = cause.ToString();
         dict["amount"] = amount;
         dict["type"] = name.ToString();
+        ZenroraExponeaLib.Exponea.TrackEvent(Event.reward.ToString(), dict);
     }
 
     public void TrackVirtualPaymentEvent(string purchasedItem, CauseOfResourcesSpend cause, int amount, TypeOfResourcesSpend type)
@@ -763,6 +766,7 @@ public class ExponeaManager : MonoBehaviour
         dict["cause"] = cause.ToString();
         dict["amount"] = amount.ToString();
         dict["type"] = type.ToString();
+        ZenroraExponeaLib.Exponea.TrackEvent(Event.virtual_payment.ToString(), dict);
     }
 
     public void TrackVideoAdEvents(Event eventType, VideoAdSource source, string mission_name, string level_name)
@@ -779,6 +783,7 @@ public class ExponeaManager : MonoBehaviour
         dict["level_name"] = level_name;
         dict["level_type"] = GameManager.Instance.UseHardMode;
         dict["ad_type"] = "reward video";
+        ZenroraExponeaLib.Exponea.TrackEvent(eventType.ToString(), dict);
     }
 
     private void SetFirstGameVersion()

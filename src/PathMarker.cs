@@ -227,7 +227,7 @@ public class PathMarker : MonoBehaviour
 		float endTime = Time.unscaledTime + 0.5f;
 
 		do {
-			if(BoardManager.Instance.currentBoard == BoardManager.MyBoard.none){
+			if(BoardManager.Instance.currentBoard == BoardManager.Board.none){
 				Hide ();
 				yield break;
 			}
@@ -247,7 +247,7 @@ public class PathMarker : MonoBehaviour
 			currentTextMesh.color = Color.Lerp (c1, c0, factor);
 			yield return 0;
 
-			if(BoardManager.Instance.currentBoard == BoardManager.MyBoard.none){
+			if(BoardManager.Instance.currentBoard == BoardManager.Board.none){
 				Hide ();
 				yield break;
 			}

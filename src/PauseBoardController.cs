@@ -23,7 +23,7 @@ public class PauseBoardController : MonoBehaviour {
 
 	IEnumerator CountDown(){
 		this.countdownIsRunning = true;
-		BoardManager.Instance.boards[(int)BoardManager.MyBoard.pauseBoard].HideWithoutDimmers ();
+		BoardManager.Instance.boards[(int)BoardManager.Board.pause].HideWithoutDimmers ();
 
 		this.myTxtAnim.Show ();
 		myTxt0.text = Translator.GetValidatedString(countdownMessageKey);

@@ -248,7 +248,7 @@ public class PlayerMovingTowards : MonoBehaviour
         gameOverTime = Time.time;
         projectorTrans.gameObject.SetActive(false);
 
-        if (ExponeaManager.Instance.endLevelParameters.deathCause == ExponeaManager.EndLevelParameters.DeathCause.undefined)
+        if (ExponeaManager.Instance.endLevelParameters.deathCause == ExponeaManager.EndLevelParameters.DeathCause.none)
         {
             switch (currentPlayerBrick.myBehaviourType)
             {

@@ -1,0 +1,7 @@
+// Stand-in for the namespace LorsaZo.Utils, which src only imports.
+namespace LorsaZo.Utils
+{
+    static class Marker
+    {
+    }
+}
