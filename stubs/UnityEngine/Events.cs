@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 
 namespace UnityEngine.Events
 {
@@ -38,7 +39,14 @@ namespace UnityEngine.Events
                     }
                 }
                 if (method == null) throw new MissingMethodException(call.Key.GetType().Name, call.Value);
-                method.Invoke(call.Key, args);
+                try
+                {
+                    method.Invoke(call.Key, args);
+                }
+                catch (TargetInvocationException e)
+                {
+                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
             }
         }
     }

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class EditorSceneController : MonoBehaviour
+{
+    public string inputFileName;
+}

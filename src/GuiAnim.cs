@@ -1,0 +1,99 @@
+using UnityEngine;
+
+public class GuiAnim : MonoBehaviour, IShowable
+{
+    public Vector3 hideDeltaPos = new Vector3(0, 2000, 0);
+    public float speed = 8f;
+    public bool hideImmediatelyAtAwake = true;
+    public bool disableObjectOnHide = true;
+
+    public bool show;
+
+    private Vector3 showPos;
+    private bool awaked;
+    private System.Action onComplete;
+
+    void Awake()
+    {
+        if (awaked)
+            return;
+
+        awaked = true;
+        showPos = transform.localPosition;
+
+        if (hideImmediatelyAtAwake)
+            HideImmediately();
+        else
+            enabled = false;
+    }
+
+    public void Show(System.Action onComplete = null)
+    {
+        Awake();
+        show = true;
+        this.onComplete = onComplete;
+        gameObject.SetActive(true);
+        enabled = true;
+    }
+
+    public void Hide(System.Action onComplete = null)
+    {
+        Awake();
+        show = false;
+        this.onComplete = onComplete;
+        if (!gameObject.activeInHierarchy)
+        {
+            transform.localPosition = showPos + hideDeltaPos;
+            Finish();
+            return;
+        }
+        enabled = true;
+    }
+
+    public void ShowWithoutAnim()
+    {
+        ShowImmediately();
+    }
+
+    public void ShowImmediately()
+    {
+        Awake();
+        show = true;
+        transform.localPosition = showPos;
+        gameObject.SetActive(true);
+        enabled = false;
+    }
+
+    public void HideImmediately()
+    {
+        Awake();
+        show = false;
+        transform.localPosition = showPos + hideDeltaPos;
+        enabled = false;
+        if (disableObjectOnHide)
+            gameObject.SetActive(false);
+    }
+
+    void Update()
+    {
+        Vector3 target = show ? showPos : showPos + hideDeltaPos;
+        transform.localPosition = Vector3.Lerp(transform.localPosition, target, Mathf.Clamp01(Time.unscaledDeltaTime * speed));
+        if (Vector3.Distance(transform.localPosition, target) < 1f)
+        {
+            transform.localPosition = target;
+            Finish();
+        }
+    }
+
+    void Finish()
+    {
+        enabled = false;
+        if (!show && disableObjectOnHide)
+            gameObject.SetActive(false);
+
+        System.Action callback = onComplete;
+        onComplete = null;
+        if (callback != null)
+            callback();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MaterialChanger : MonoBehaviour
+{
+    void Start()
+    {
+        MaterialManager.Instance.ConvertObjectsToOneMaterial(GetComponentsInChildren<SkinnedMeshRenderer>());
+    }
+}
