@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+// Builds the game's scenes the way the start does, in a fresh GAME_DATA_DIR, and drives it with the start's commands.
+public abstract class GameTest : IDisposable
+{
+    protected readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest(string remoteConfig = null)
+    {
+        Directory.CreateDirectory(dataDir);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+        string config = null;
+        if (remoteConfig != null) File.WriteAllText(config = Path.Combine(dataDir, "remote.txt"), remoteConfig);
+        Environment.SetEnvironmentVariable("REMOTE_CONFIG", config);
+        Start();
+    }
+
+    // A new run of the program on the same data folder.
+    protected void Start()
+    {
+        Engine.Reset();
+        Scenes.Start();
+        Engine.Run(1);
+    }
+
+    // Runs the typed commands, each followed by the frames it asks for.
+    protected static void Cmd(params string[] lines)
+    {
+        foreach (string line in lines) Engine.Run(Commands.Run(line));
+    }
+
+    protected static string Screen => Commands.ScreenText();
+
+    protected static BoardManager.Board Board => BoardManager.Instance.currentBoard;
+
+    protected string EventsLog => File.Exists(Path.Combine(dataDir, "events.log")) ? File.ReadAllText(Path.Combine(dataDir, "events.log")) : "";
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        try { Directory.Delete(dataDir, true); } catch (IOException) { }
+    }
+}
