@@ -29,8 +29,14 @@ public static class MainScene
         foreach (Levels.Def def in Levels.All) levels.levelsInfoList.Add(LevelInfo(def, levels.levelsInfoList.Count));
         var timer = Add<GameTimer>();
         timer.gameObject.AddComponent<AudioSource>();
+        timer.debugTxt = Add<Text>("MusicDebug", timer.transform); // a developer's readout, off as in a release build
+        timer.debugTxt.gameObject.SetActive(false);
         Add<GameManager>();
-        foreach (Type t in new[] { typeof(GameDataManager), typeof(MissionsManager), typeof(PluginsBinding), typeof(ExponeaManager),
+        // The ball hooks the game-over/win events before ExponeaManager (level_end reports the death cause the ball sets),
+        // and ExponeaManager starts before MissionsManager (its first mission events carry first_game_version).
+        var ball = Add<PlayerMovingTowards>("Ball");
+        ball.trans = ball.transform;
+        foreach (Type t in new[] { typeof(GameDataManager), typeof(ExponeaManager), typeof(MissionsManager), typeof(PluginsBinding),
                  typeof(SoundManager), typeof(ParticlesManager), typeof(MaterialManager), typeof(GameColorManager), typeof(SceneLookManager),
                  typeof(SceneElementsEventsController), typeof(SceneDiamondsRewardManager), typeof(PerfectTimeManager),
                  typeof(GameplayProgressController), typeof(TutorialManager), typeof(DetectAndroidPerformance), typeof(BELNERENProviderHelper),
@@ -40,8 +46,6 @@ public static class MainScene
         var autoplayer = Add<AutoplayerObject>();
         autoplayer.gameObject.SetActive(false);
 
-        var ball = Add<PlayerMovingTowards>("Ball");
-        ball.trans = ball.transform;
         var camMove = Add<CameraMove>("CameraRig");
         cam.transform.SetParent(camMove.transform, false);
         camMove.target = ball.transform;
@@ -105,8 +109,20 @@ public static class MainScene
         var gameplay = On<GameplayBoardController>(B.gameplay);
         gameplay.startButton = Btn(p, "Start", gameplay.StartButton).gameObject;
         var pause = Add<GuiRectAnim>("Pause", p);
+        pause.disableObjectOnHide = true;
         Btn(pause.gameObject, gm.SetPauseButton);
         gm.pauseButton = new[] { pause };
+        Add<JumpFx>();
+        GameplayProgressController.Instance.pathMarkers = new[] { Marker("BestProgressMarker") };
+        var perfect = PerfectTimeManager.Instance;
+        perfect.guiAnim = Add<GuiAnim>("Hud", p);
+        perfect.comboTxt = Label(perfect.guiAnim.transform, "HudCombo");
+        perfect.crownImages = new[] { Add<Image>("CrownFill0", perfect.guiAnim.transform), Add<Image>("CrownFill1", perfect.guiAnim.transform), Add<Image>("CrownFill2", perfect.guiAnim.transform) };
+        var tutorialManager = TutorialManager.Instance;
+        tutorialManager.protectionMessageObject = Child(canvas, "ProtectionMessage");
+        tutorialManager.protectionMessageTxt = Label(tutorialManager.protectionMessageObject.transform, "ProtectionMessageText");
+        tutorialManager.gameOverCauseObject = Child(canvas, "GameOverCause");
+        tutorialManager.gameOverCauseTxt = Label(tutorialManager.gameOverCauseObject.transform, "GameOverCauseText");
 
         // game over
         p = Panel(B.gameOver);
@@ -161,10 +177,12 @@ public static class MainScene
         Btn(p, "Lottery", shop.ShowLottery);
         shop.selectBallButton = Btn(shop.ballsView.transform, "SelectBall", shop.SelectBall).gameObject;
         shop.selectHatButton = Btn(shop.hatsView.transform, "SelectHat", shop.SelectHat).gameObject;
+        shop.ballNameText = Label(shop.ballsView.transform, "BallName");
+        shop.hatNameText = Label(shop.hatsView.transform, "HatName");
         Btn(shop.ballsView.transform, "NextBall", gm.shopBallsScroller.Next);
         Btn(shop.hatsView.transform, "NextHat", gm.shopHatsScroller.Next);
-        Btn(shop.lotteryView.transform, "BallCrate", shop.OpenBallCrate);
-        Btn(shop.lotteryView.transform, "HatCrate", shop.OpenHatCrate);
+        shop.ballCratePriceText = Label(Btn(shop.lotteryView.transform, "BallCrate", shop.OpenBallCrate).transform, "BallCratePrice");
+        shop.hatCratePriceText = Label(Btn(shop.lotteryView.transform, "HatCrate", shop.OpenHatCrate).transform, "HatCratePrice");
         Btn(p, "GetDiamonds", gm.ShowDiamondShop);
         Btn(p, "Back", gm.HideShop);
         var tutorial = Add<ShopTutorialController>("ShopTutorial", p);
@@ -178,6 +196,11 @@ public static class MainScene
         Btn(p, "No", gm.ExitGameNo);
         p = Panel(B.pause);
         gm.pauseBoardController = On<PauseBoardController>(B.pause);
+        var countdown = Add<GuiRectAnim>("Countdown", boards[(int)B.pause].transform); // outside the panel that the countdown hides
+        countdown.disableObjectOnHide = true;
+        gm.pauseBoardController.myTxtAnim = countdown;
+        gm.pauseBoardController.myTxt0 = Label(countdown.transform, "CountdownMessage");
+        gm.pauseBoardController.myTxt1 = Label(countdown.transform, "CountdownNumber");
         Btn(p, "Resume", gm.PauseButtonResume);
         Btn(p, "Restart", gm.PauseButtonRestart);
         Btn(p, "Menu", gm.PauseButtonMenu);
@@ -202,20 +225,30 @@ public static class MainScene
         missions.missionFrames = Frames(p, "Mission");
         missions.gameOverMissionFrames = Frames(Panel(B.gameOver), "GameOverMission");
         missions.openChestButtonObject = Btn(p, "OpenChest", missions.OpenChest).gameObject;
+        missions.diamondsTexts = new[] { Label(p, "Diamonds"), Label(Panel(B.diamondShop), "Diamonds") };
+        missions.gameplayNotification = Child(Panel(B.gameplay), "MissionNotification");
+        missions.gameplayNotificationText = Label(missions.gameplayNotification.transform, "MissionNotificationText");
         Btn(p, "Back", back);
 
         // diamond shop
         p = Panel(B.diamondShop);
         var diamonds = On<DiamondShopController>(B.diamondShop);
-        var missionsManager = MissionsManager.Instance;
-        Btn(p, "SmallPack", missionsManager.BuySmallDiamondsPack);
-        Btn(p, "MediumPack", missionsManager.BuyMediumDiamondsPack);
-        Btn(p, "BigPack", missionsManager.BuyBigDiamondsPack);
+        string[] packs = { "SmallPack", "MediumPack", "BigPack" };
+        diamonds.packAmountTexts = new Text[packs.Length];
+        for (int i = 0; i < packs.Length; i++)
+        {
+            int pack = i;
+            diamonds.packAmountTexts[i] = Label(Btn(p, packs[i], () => DiamondShopController.Instance.BuyDiamondsPack(pack)).transform, packs[i] + "Amount");
+        }
+        var prices = PluginsBinding.Instance.priceTexts = new Text[Enum.GetValues(typeof(PluginsBinding.ProductName)).Length];
+        for (int i = 0; i < prices.Length; i++)
+            prices[i] = Label(Panel(i < 3 ? B.energy : i < 6 ? B.diamondShop : B.reviveShop), (PluginsBinding.ProductName)i + "Price");
         diamonds.diamondsForVideoButtonObject = Btn(p, "DiamondsForVideo", diamonds.BuyDiamondsForVideo).gameObject;
         Btn(p, "Back", back);
 
         Btn(Panel(B.registerLocalNotifications), "Back", back);
         p = Panel(B.languages);
+        boards[(int)B.languages].dontHideOther = true; // a list over the settings, whose labels re-translate
         On<LanguageManager>(B.languages).languageButtons = new[] { Btn(p, "Language", null) };
         Label(p.Find("Language"), "LanguageLabel");
         Btn(p, "Back", back);
@@ -231,6 +264,7 @@ public static class MainScene
         var cont = On<ContinueFromCheckpointController>(B.continueFromCheckpoint);
         Btn(p, "Continue", cont.ContinueButton);
         Btn(p, "Back", cont.BackButton);
+        cont.checkpointMarker = Marker("CheckpointMarker");
         Panel(B.waitingForIAP);
         p = Panel(B.share);
         Btn(p, "Share", PluginsBinding.Instance.ShowShare);
@@ -248,8 +282,10 @@ public static class MainScene
         p = Panel(B.reviveShop);
         var revives = On<ReviveManager>(B.reviveShop);
         revives.revivesForVideoButtonObject = Btn(p, "RevivesForVideo", revives.ShowVideoForRevives).gameObject;
-        for (int i = 0; i < 3; i++) { int pack = i; Btn(p, "RevivePack" + i, () => ReviveManager.Instance.BuyRevivesPack(pack)); }
+        revives.packAmountTexts = new Text[3];
+        for (int i = 0; i < 3; i++) { int pack = i; revives.packAmountTexts[i] = Label(Btn(p, "RevivePack" + i, () => ReviveManager.Instance.BuyRevivesPack(pack)).transform, "RevivePackAmount" + i); }
         Btn(p, "Back", back);
+        revives.dailyBonusAmountText = Label(Panel(B.dailyBonusRevive), "DailyBonusAmount");
         Btn(Panel(B.dailyBonusRevive), "Ok", revives.DailyBonusOkButton);
         p = Panel(B.about);
         On<AboutBoardController>(B.about);
@@ -266,19 +302,44 @@ public static class MainScene
         Add<GuiImageAnim>(card.transform.Find("GradientBottom").gameObject);
         card.gameObject.AddComponent<Image>();
         Set(card, "levelStaticImage", Add<Image>("StaticImage", c).gameObject);
-        var combo = Add<Text>("Combo", c);
+        Transform unlocked = Child(c, "Unlocked").transform, locked = Add<Image>("Locked", c).transform;
+        Set(card, "unlockedLevelOpen", unlocked.gameObject);
+        Set(card, "lockedLevelOpen", locked.gameObject);
+        Set(card, "lockClosed", Add<Image>("Lock", locked));
+        Set(card, "textProgress", Label(unlocked, "Progress"));
+        Transform comboObject = Child(unlocked, "ComboObject").transform;
+        Set(card, "objectCombo", comboObject.gameObject);
+        var combo = Add<Text>("Combo", comboObject);
         combo.gameObject.AddComponent<TextTranslator>();
         Set(card, "textCombo", combo);
         var dark = Btn(c, "DarkMode", null).gameObject.AddComponent<DarkModeSwitch>();
         dark.gameObject.AddComponent<GuiRectAnim>();
         dark.GetComponent<Button>().onClick.AddListener(dark.SwitchButton);
         card.darkModeSwitch = dark;
-        Set(card, "startButton", Btn(c, "StartLevel", card.OnButtonStartPressed).gameObject);
-        Set(card, "unlockedLevelTemporaryButton", Btn(c, "UnlockForVideo", levelSelect.UnlockForVideoButton).gameObject);
-        Btn(c, "ComboInfo", card.ShowComboNotification);
-        Btn(c, "CrownsInfo", card.ShowCrownsNotification);
-        Set(card, "crownHolders", Crowns(c));
+        Set(card, "startButton", Btn(unlocked, "StartLevel", card.OnButtonStartPressed).gameObject);
+        Set(card, "unlockedLevelTemporaryButton", Btn(locked, "UnlockForVideo", levelSelect.UnlockForVideoButton).gameObject);
+        Btn(comboObject, "ComboInfo", card.ShowComboNotification);
+        Btn(unlocked, "CrownsInfo", card.ShowCrownsNotification);
+        Set(card, "crownHolders", Crowns(unlocked));
         return card;
+    }
+
+    // A marker over a brick of the path: a text and its show/hide animation at each of the four corners.
+    static PathMarker Marker(string name)
+    {
+        var marker = Add<PathMarker>(name);
+        marker.trans = marker.transform;
+        marker.anims = new Animation[4];
+        marker.texts = new TextMesh[4];
+        for (int i = 0; i < 4; i++)
+        {
+            marker.anims[i] = Add<Animation>("Corner" + i, marker.transform);
+            marker.anims[i].AddClip("Show", 0.5f);
+            marker.anims[i].AddClip("Hide", 0.5f);
+            marker.texts[i] = Add<MeshRenderer>("Text", marker.anims[i].transform).gameObject.AddComponent<TextMesh>();
+        }
+        marker.rends = new[] { Add<MeshRenderer>("Board", marker.transform) };
+        return marker;
     }
 
     static MenuCrownHolder[] Crowns(Transform parent)
@@ -290,8 +351,8 @@ public static class MainScene
 
     static MissionFrame[] Frames(Transform parent, string name)
     {
-        var frames = new MissionFrame[3];
-        for (int i = 0; i < 3; i++)
+        var frames = new MissionFrame[MissionsManager.constMissionsCount];
+        for (int i = 0; i < frames.Length; i++)
         {
             int index = i;
             frames[i] = Add<MissionFrame>(name + i, parent);
@@ -329,12 +390,19 @@ public static class MainScene
         Transform t = panel.transform;
         shop.rolledItemPanel = panel;
         Set(panel, "tapToOpenObject", Btn(t, "TapToOpen", panel.ShowObject).gameObject);
-        Set(panel, "hatsButton", Btn(t, "UseHat", shop.UseRolledItem).gameObject);
-        Set(panel, "ballsButton", Btn(t, "UseBall", shop.UseRolledItem).gameObject);
+        var buttons = Add<GuiRectAnim>("RolledButtons", t);
+        Set(panel, "buttonsParent", buttons);
+        Set(panel, "hatsButton", Btn(buttons.transform, "UseHat", shop.UseRolledItem).gameObject);
+        Set(panel, "ballsButton", Btn(buttons.transform, "UseBall", shop.UseRolledItem).gameObject);
+        var labels = Add<GuiRectAnim>("RolledLabels", t);
+        Set(panel, "labelsParents", new[] { labels });
+        Set(panel, "duplicateText", Label(labels.transform, "RolledKind"));
+        Set(panel, "itemNameText", Label(labels.transform, "RolledName"));
         var rarity = Add<Image>("Rarity", t);
         Label(rarity.transform, "RarityLabel");
         Set(panel, "rarityLabel", rarity);
         var back = Add<GuiRectAnim>("RolledBack", t);
+        buttons.disableObjectOnHide = labels.disableObjectOnHide = back.disableObjectOnHide = true;
         Btn(back.gameObject, shop.ShowLottery);
         Set(panel, "backButtonParent", back);
         Set(panel, "rarityColors", new[] { Color.white, Color.green, new Color(0.3f, 0.5f, 1f), new Color(1f, 0.8f, 0.2f) });

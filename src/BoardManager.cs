@@ -263,7 +263,7 @@ public class BoardManager : MonoBehaviour {
             int belatedAdsSceneCountersIndex = (int)eventToLog - 1;
             belatedAdsSceneCounters[belatedAdsSceneCountersIndex]++;
             BELNERENInfocCalls.Ads(
-                BELNERENInfocCalls.AdsScene.temp_unlock_level,
+                eventToLog,
                 BELNERENInfocCalls.AdsType.reward_video,
                 BELNERENInfocCalls.AdsAction.belated_ads_scene,
                 true,

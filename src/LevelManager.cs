@@ -188,6 +188,7 @@ public class LevelManager : MonoBehaviour
 
         isLevelLoaded = false;
         unloading = true;
+        GameManager.Instance.ClearPauseFlag();
 
         if (PlayerMovingTowards.Instance != null)
             PlayerMovingTowards.Instance.ResetTrans();

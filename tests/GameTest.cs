@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 // Builds the game's scenes the way the start does, in a fresh GAME_DATA_DIR, and drives it with the start's commands.
@@ -17,10 +18,15 @@ public abstract class GameTest : IDisposable
         Start();
     }
 
-    // A new run of the program on the same data folder.
+    // A new run of the program on the same data folder: the game's static subscribers and the translator's loaded
+    // language go with the old process.
     protected void Start()
     {
         Engine.Reset();
+        foreach (Type type in typeof(GameManager).Assembly.GetTypes())
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                if (typeof(Delegate).IsAssignableFrom(field.FieldType) && !field.IsInitOnly && !type.IsGenericTypeDefinition) field.SetValue(null, null);
+        typeof(Translator).GetField("initiated", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
         Scenes.Start();
         Engine.Run(1);
     }

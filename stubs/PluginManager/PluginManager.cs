@@ -307,7 +307,8 @@ public static class PluginManager
 
     public static string GetAppLink()
     {
-        return "https://play.google.com/store/apps/details?id=" + GetLocalParameter("appId");
+        string appId = GetLocalParameter("appId");
+        return "https://play.google.com/store/apps/details?id=" + (appId.Length > 0 ? appId : Application.identifier);
     }
 
     public static void OpenSharePanel(string[] items)

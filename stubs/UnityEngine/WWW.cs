@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.WWW: a real HTTP GET on a background task with a short time-out.
+// Stand-in for UnityEngine.WWW: a real HTTP GET on a background task with a short time-out, to this machine only
+// (there is no network here: any other host fails at once, so the game's own fallback runs).
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -15,6 +16,12 @@ namespace UnityEngine
         public WWW(string url)
         {
             this.url = url;
+            if (!Uri.TryCreate(url, UriKind.Absolute, out Uri uri) || !uri.IsLoopback)
+            {
+                error = "no network: " + url;
+                done = true;
+                return;
+            }
             task = Task.Run(async () =>
             {
                 try
