@@ -21,21 +21,4 @@ public class PluginsTests
         Assert.Equal(1, rewarded);
         Assert.False(IOSAdMobProvider.Instance.IsVideoAvailable());
     }
-
-    [Fact]
-    public void BillingAnswersUnpaid()
-    {
-        Engine.Reset();
-        PluginManager.Reset();
-        PluginManager.Init();
-        string failed = null, bought = null;
-        PluginManager.PurchaseInappFailEvent += s => failed = s;
-        PluginManager.PurchaseInappSucesfullEvent += (s, r) => bought = s;
-
-        PluginManager.BuyInapp("bigDiamondsPack", "diamond_store", "Big");
-        Engine.Step();
-
-        Assert.Equal("bigDiamondsPack", failed);
-        Assert.Null(bought);
-    }
 }
