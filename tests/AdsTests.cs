@@ -12,7 +12,8 @@ public class AdsTests : GameTest
         GameDataManager.SetInt(GameDataManager.PrefsType.currentEnergy, lives);
         GameDataManager.SetInt(GameDataManager.PrefsType.noAds, noAds ? 1 : 0);
         Start();
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1", "press Play", "wait 3", "press Start", "wait 7");
+        LeaveFirstStartTutorial();
+        Cmd("press Play", "wait 3", "press Start", "wait 7");
         Assert.Equal(B.gameOver, Board);
     }
 

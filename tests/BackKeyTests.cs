@@ -37,7 +37,8 @@ public class BackKeyTests : GameTest
     [Fact]
     public void BackWithinASecondOfTheLastIsIgnoredAndBackBeforeTheStartUnloadsTheLevel()
     {
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1", "press Settings", "wait 1", "press Languages", "wait 1", "back", "wait 0.5", "back", "wait 0.2");
+        LeaveFirstStartTutorial();
+        Cmd("press Settings", "wait 1", "press Languages", "wait 1", "back", "wait 0.5", "back", "wait 0.2");
         Assert.Equal(B.settings, Board);
         Cmd("wait 0.5", "back", "wait 0.2");
         Assert.Equal(B.levelSelect, Board);

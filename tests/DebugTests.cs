@@ -5,7 +5,8 @@ public class DebugTests : GameTest
 {
     static void OpenSettings()
     {
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1", "press Settings", "wait 1");
+        LeaveFirstStartTutorial();
+        Cmd("press Settings", "wait 1");
         Assert.Equal(BoardManager.Board.settings, Board);
     }
 

@@ -14,7 +14,7 @@ public class DiamondsTests : GameTest
         GameDataManager.SetInt(GameDataManager.PrefsType.diamonds, diamonds);
         GameDataManager.SetInt(GameDataManager.PrefsType.currentEnergy, lives);
         Start();
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1");
+        LeaveFirstStartTutorial();
     }
 
     // What the commands print (native dialogs are printed, not on the board).
@@ -31,7 +31,8 @@ public class DiamondsTests : GameTest
     [Fact]
     public void DiamondShopShowsThePacksAndAVideoAddsTenDiamonds()
     {
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1", "press Diamonds", "wait 1");
+        LeaveFirstStartTutorial();
+        Cmd("press Diamonds", "wait 1");
         Assert.Equal(B.diamondShop, Board);
         Assert.Contains("text SmallPackAmount: 6,000", Screen);
         Assert.Contains("text BigPackAmount: 48,000", Screen);

@@ -27,7 +27,7 @@ public class EnergyTests : GameTest
         GameDataManager.SetInt(P.currentEnergy, lives);
         GameDataManager.SetInt(P.diamonds, diamonds);
         Start();
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1");
+        LeaveFirstStartTutorial();
     }
 
     [Fact]

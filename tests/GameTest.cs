@@ -37,6 +37,12 @@ public abstract class GameTest : IDisposable
         foreach (string line in lines) Engine.Run(Commands.Run(line));
     }
 
+    // Pages through the prelude video tutorial of the first start to level select.
+    protected static void LeaveFirstStartTutorial()
+    {
+        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1");
+    }
+
     protected static string Screen => Commands.ScreenText();
 
     protected static BoardManager.Board Board => BoardManager.Instance.currentBoard;

@@ -16,7 +16,7 @@ public class LevelSelectTests : GameTest
     public void CardsShowNameProgressCrownsLockAndExtremeModeThenPlayLoadsTheLevel()
     {
         Finished(0, 3);
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1");
+        LeaveFirstStartTutorial();
         Assert.Contains("text MenuLevelObject.levelName: Castle", Screen);
         Assert.Contains("text Progress: 0%", Screen);
         Assert.Equal(0, CrownsShown);
@@ -49,7 +49,8 @@ public class LevelSelectTests : GameTest
     public void LockedLevelDoesNotPlayExtremeNeedsThreeCrownsAndTheSelectionIsKept()
     {
         Finished(0, 2);
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1", "press NextLevel", "wait 1", "press Play", "wait 1");
+        LeaveFirstStartTutorial();
+        Cmd("press NextLevel", "wait 1", "press Play", "wait 1");
         Assert.Equal(BoardManager.Board.levelSelect, Board);
         Assert.False(LevelManager.Instance.isLevelLoaded);
 

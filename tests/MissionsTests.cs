@@ -14,7 +14,7 @@ public class MissionsTests : GameTest
         foreach (string m in missions) data += m + ";False;-1;0;1;1;False|";
         if (data != "") GameDataManager.SetString(GameDataManager.PrefsType.missionsData, data);
         Start();
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1");
+        LeaveFirstStartTutorial();
     }
 
     [Fact]

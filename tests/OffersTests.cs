@@ -8,17 +8,12 @@ public class OffersTests : GameTest
 
     static int Diamonds => MissionsManager.Instance.missionBoardController.Diamonds;
 
-    static void ToLevelSelect()
-    {
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1");
-    }
-
     static bool LotteryTutorialShown => GameManager.Instance.shopTutorialController.lotteryTutorialObject.activeInHierarchy;
 
     [Fact]
     public void WelcomeOfferCountsDownOnTheWallClockAndHidesWhenItExpires()
     {
-        ToLevelSelect();
+        LeaveFirstStartTutorial();
         Assert.Contains("button WellcomeOffer", Screen);
         Assert.Contains("text WellcomeOfferButton.timerText: 00:00:0", Screen);
 
@@ -41,7 +36,7 @@ public class OffersTests : GameTest
     [Fact]
     public void APaidOfferGivesItsPackOnceAndEndsTheOffer()
     {
-        ToLevelSelect();
+        LeaveFirstStartTutorial();
         Assert.Contains("button WellcomeOffer", Screen);
         int diamonds = Diamonds, lives = EnergyManager.Instance.CurrentEnergy;
 
@@ -58,7 +53,7 @@ public class OffersTests : GameTest
     {
         GameDataManager.SetInt(GameDataManager.PrefsType.currentEnergy, 1);
         Start();
-        ToLevelSelect();
+        LeaveFirstStartTutorial();
         Cmd("press Play", "wait 3", "press Start", "wait 6", "press Restart", "wait 3", "press Start", "wait 0.5");
         Assert.Equal(BoardManager.Board.energy, Board);
         Cmd("wait 1");
@@ -77,7 +72,7 @@ public class OffersTests : GameTest
     [Fact]
     public void LotteryTutorialShowsWhileACrateCanBeOpenedUntilOneIsOpened()
     {
-        ToLevelSelect();
+        LeaveFirstStartTutorial();
         Cmd("press Shop", "wait 1");
         Assert.Contains("button NextBall", Screen);
         Assert.False(LotteryTutorialShown);

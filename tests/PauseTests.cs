@@ -13,7 +13,8 @@ public class PauseTests : GameTest
 
     public PauseTests()
     {
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1", "press Play", "wait 1", "press Start", "wait 1");
+        LeaveFirstStartTutorial();
+        Cmd("press Play", "wait 1", "press Start", "wait 1");
     }
 
     [Fact]

@@ -34,7 +34,8 @@ public class PlayTests : GameTest
 
     static void StartCastle()
     {
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1", "press Play", "wait 1");
+        LeaveFirstStartTutorial();
+        Cmd("press Play", "wait 1");
         Assert.Contains("text GameplayBoardController.levelNameTxt: Castle", Screen);
         Cmd("press Start");
     }

@@ -10,13 +10,15 @@ public class RevivesTests : GameTest
     // From the start to the revive shop, the day's free revives taken on the way.
     static void ToShop()
     {
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1", "press Revives", "wait 1", "press Ok", "wait 1", "press Revives", "wait 1");
+        LeaveFirstStartTutorial();
+        Cmd("press Revives", "wait 1", "press Ok", "wait 1", "press Revives", "wait 1");
     }
 
     [Fact]
     public void TheDailyBonusGivesFreeRevivesOnceADay()
     {
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1", "press Revives", "wait 1");
+        LeaveFirstStartTutorial();
+        Cmd("press Revives", "wait 1");
         Assert.Equal(BoardManager.Board.dailyBonusRevive, Board);
         Assert.Contains("text DailyBonusAmount: +3", Screen);
 

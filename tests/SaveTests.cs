@@ -10,12 +10,10 @@ public class SaveTests : GameTest
     // The missions board's frames and their Skip/Collect buttons (a done mission shows Collect).
     static string MissionLines => string.Join("\n", Screen.Split('\n').Where(l => l.Contains("MissionFrame.") || l.Contains("button Skip") || l.Contains("button Collect")));
 
-    static void ToLevelSelect() => Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1");
-
     [Fact]
     public void ProgressDiamondsLivesSettingsAndMissionsSurviveANewRun()
     {
-        ToLevelSelect();
+        LeaveFirstStartTutorial();
         Cmd("press Play", "wait 2", "press Start", "wait 8", "press Menu", "wait 1.5", "press Settings", "wait 1", "press Music", "back", "wait 1.5",
             "press Missions", "wait 1");
         Assert.Equal(BoardManager.Board.missions, Board);
@@ -40,7 +38,7 @@ public class SaveTests : GameTest
     [Fact]
     public void OnlyAFinishedRunSavesItsProgressWhileTheLifeSpentOnAQuitOrCutRunIsKept()
     {
-        ToLevelSelect();
+        LeaveFirstStartTutorial();
         Cmd("press Settings", "wait 1", "press Autoplay", "back", "wait 1.5", "press Play", "wait 2", "press Start", "wait 6");
         Assert.True(GameplayProgressController.Instance.currentProgress > 30);
         Cmd("press Pause", "wait 1", "press Menu", "wait 1.5");

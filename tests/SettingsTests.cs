@@ -11,7 +11,7 @@ public class SettingsTests : GameTest
 
     static void OpenSettings(bool firstRun = true)
     {
-        if (firstRun) Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1");
+        if (firstRun) LeaveFirstStartTutorial();
         Cmd("press Settings", "wait 1");
         Assert.Equal(BoardManager.Board.settings, Board);
     }

@@ -11,7 +11,7 @@ public class ShareTests : GameTest
 
     static void ToLevelSelect(bool autoplay)
     {
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1");
+        LeaveFirstStartTutorial();
         if (autoplay) Cmd("press Settings", "wait 1", "press Autoplay", "back", "wait 1.5");
     }
 

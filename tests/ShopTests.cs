@@ -12,7 +12,7 @@ public class ShopTests : GameTest
 
     void ToLevelSelect(bool withDiamonds)
     {
-        Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1");
+        LeaveFirstStartTutorial();
         if (withDiamonds) Cmd("press Settings", "press AddMoney", "press Back", "wait 1");
     }
 
