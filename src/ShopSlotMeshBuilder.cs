@@ -18,44 +18,31 @@ public static class ShopSlotMeshBuilder
 
     public static Mesh GetSlotBase(CosmeticItem.Rarity rarity)
     {
-        Mesh mesh;
-        if (!slotBases.TryGetValue(rarity, out mesh))
-        {
-            mesh = BuildRingSector("SlotBase", 0, 1, 360, CosmeticItem.Colors.GetRarityColor(rarity, false));
-            slotBases[rarity] = mesh;
-        }
-        return mesh;
+        return Cached(slotBases, rarity, () => BuildRingSector("SlotBase", 0, 1, 360, CosmeticItem.Colors.GetRarityColor(rarity, false)));
     }
 
     public static Mesh GetUnlockedSlotPart(CosmeticItem.Rarity rarity)
     {
-        Mesh mesh;
-        if (!unlockedParts.TryGetValue(rarity, out mesh))
-        {
-            mesh = BuildPart("UnlockedSlotPart", rarity, CosmeticItem.Colors.GetRarityColor(rarity, true));
-            unlockedParts[rarity] = mesh;
-        }
-        return mesh;
+        return Cached(unlockedParts, rarity, () => BuildPart("UnlockedSlotPart", rarity, CosmeticItem.Colors.GetRarityColor(rarity, true)));
     }
 
     public static Mesh GetLockedSlotPart(CosmeticItem.Rarity rarity)
     {
-        Mesh mesh;
-        if (!lockedParts.TryGetValue(rarity, out mesh))
-        {
-            mesh = BuildPart("LockedSlotPart", rarity, lockedPartColor);
-            lockedParts[rarity] = mesh;
-        }
-        return mesh;
+        return Cached(lockedParts, rarity, () => BuildPart("LockedSlotPart", rarity, lockedPartColor));
     }
 
     public static Mesh GetSlotCover(CosmeticItem.Rarity rarity)
     {
+        return Cached(slotCovers, rarity, () => BuildRingSector("SlotCover", 0, 1, 360, CosmeticItem.Colors.GetRarityColor(rarity, false)));
+    }
+
+    private static Mesh Cached(Dictionary<CosmeticItem.Rarity, Mesh> cache, CosmeticItem.Rarity rarity, System.Func<Mesh> build)
+    {
         Mesh mesh;
-        if (!slotCovers.TryGetValue(rarity, out mesh))
+        if (!cache.TryGetValue(rarity, out mesh))
         {
-            mesh = BuildRingSector("SlotCover", 0, 1, 360, CosmeticItem.Colors.GetRarityColor(rarity, false));
-            slotCovers[rarity] = mesh;
+            mesh = build();
+            cache[rarity] = mesh;
         }
         return mesh;
     }
