@@ -46,11 +46,7 @@ public static class Commands
     {
         foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
         {
-            if (b.name == name && b.gameObject.activeInHierarchy && b.interactable)
-            {
-                b.onClick.Invoke();
-                return true;
-            }
+            if (b.name == name && b.Press()) return true;
         }
         return false;
     }

@@ -296,10 +296,12 @@ public static class MainScene
     {
         var card = Add<MenuLevelObject>("Card" + Levels.All[index].name, parent);
         Transform c = card.transform;
-        Set(card, "gradientTop", Add<Image>("GradientTop", c));
-        Set(card, "gradientBottom", Add<Image>("GradientBottom", c));
-        Add<GuiImageAnim>(card.transform.Find("GradientTop").gameObject);
-        Add<GuiImageAnim>(card.transform.Find("GradientBottom").gameObject);
+        var gradientTop = Add<Image>("GradientTop", c);
+        gradientTop.gameObject.AddComponent<GuiImageAnim>();
+        Set(card, "gradientTop", gradientTop);
+        var gradientBottom = Add<Image>("GradientBottom", c);
+        gradientBottom.gameObject.AddComponent<GuiImageAnim>();
+        Set(card, "gradientBottom", gradientBottom);
         card.gameObject.AddComponent<Image>();
         Set(card, "levelStaticImage", Add<Image>("StaticImage", c).gameObject);
         Transform unlocked = Child(c, "Unlocked").transform, locked = Add<Image>("Locked", c).transform;
@@ -452,8 +454,7 @@ public static class MainScene
 
     static T On<T>(B board) where T : Component
     {
-        var c = boards[(int)board].gameObject.GetComponent<T>();
-        return c ? c : boards[(int)board].gameObject.AddComponent<T>();
+        return Add<T>(boards[(int)board].gameObject);
     }
 
     public static T Add<T>(string name = null, Transform parent = null) where T : Component
