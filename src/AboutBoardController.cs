@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -20,43 +19,13 @@ public class AboutBoardController : MonoBehaviour
     }
 
     public Text versionTxt;
-    public Transform creditsContent;
-    public float creditsScrollSpeed = 40f;
-    public float creditsScrollLength = 1200f;
-
-    private Vector3 creditsStartPos;
-    private bool creditsStartPosSet;
 
     public void Show()
     {
         versionTxt.text = Translator.GetValidatedString("Version") + " " + Application.version;
-
-        if (!creditsStartPosSet)
-        {
-            creditsStartPosSet = true;
-            creditsStartPos = creditsContent.localPosition;
-        }
-        StopCoroutine("ScrollCredits");
-        StartCoroutine("ScrollCredits");
     }
 
     public void Hide()
     {
-        StopCoroutine("ScrollCredits");
-        if (creditsStartPosSet)
-            creditsContent.localPosition = creditsStartPos;
-    }
-
-    IEnumerator ScrollCredits()
-    {
-        while (true)
-        {
-            creditsContent.localPosition = creditsStartPos;
-            for (float offset = 0; offset < creditsScrollLength; offset += Time.unscaledDeltaTime * creditsScrollSpeed)
-            {
-                creditsContent.localPosition = creditsStartPos + new Vector3(0, offset, 0);
-                yield return null;
-            }
-        }
     }
 }

@@ -3,7 +3,6 @@ using UnityEngine;
 public class DiamondOnPath : MonoBehaviour
 {
     public float heightOffset = 1.5f;
-    public float rotationSpeed = 90f;
 
     private Transform trans;
     private int percent;
@@ -47,8 +46,6 @@ public class DiamondOnPath : MonoBehaviour
     {
         if (trans == null)
             return;
-
-        trans.Rotate(0, rotationSpeed * Time.deltaTime, 0);
 
         if (!GameManager.Instance.IsPlaying)
             return;

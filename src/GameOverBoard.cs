@@ -1,4 +1,3 @@
-using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -24,26 +23,10 @@ public class GameOverBoard : MonoBehaviour
     public Text progressTxt;
     public Text bestProgressTxt;
     public Text comboTxt;
-    public Image progressBar;
-    public GameObject newRecordObject;
     public MenuCrownHolder[] crowns;
     public GameObject nextLevelButton;
 
     public float showDelay = 1f;
-    public float progressCountSpeed = 100f;
-
-    private int bestProgressAtStart;
-
-    void Start()
-    {
-        GameManager.Instance.OnGameStart += HandleGameStart;
-    }
-
-    void HandleGameStart()
-    {
-        if (!GameManager.Instance.continueGame)
-            bestProgressAtStart = GameDataManager.Instance.GetLevelProgress(GameManager.Instance.currentLevelID, GameManager.Instance.UseHardMode);
-    }
 
     public void Show()
     {
@@ -69,8 +52,8 @@ public class GameOverBoard : MonoBehaviour
 
         resultTxt.text = Translator.GetValidatedString(gm.levelWin ? "LevelComplete" : "GameOver");
         levelNameTxt.text = LevelManager.Instance.currentLevelInfo.levelNameTranslated;
+        progressTxt.text = progress + "%";
         bestProgressTxt.text = Translator.GetValidatedString("Best") + " " + best + "%";
-        newRecordObject.SetActive(progress > bestProgressAtStart);
 
         int maxCombo = PerfectTimeManager.Instance.currentMaxCombo;
         comboTxt.text = maxCombo > 0 ? Translator.GetValidatedString("Combo") + " x " + maxCombo : string.Empty;
@@ -86,29 +69,10 @@ public class GameOverBoard : MonoBehaviour
         nextLevelButton.SetActive(gm.levelWin && hasNext && GameDataManager.Instance.IsLevelUnlocked((int)LevelManager.Instance.GetLevelInfoWithIndex(index + 1).levelID));
 
         MissionsManager.Instance.missionBoardController.UpdateBoard();
-
-        StopCoroutine("CountProgress");
-        StartCoroutine("CountProgress", progress);
-    }
-
-    IEnumerator CountProgress(int progress)
-    {
-        float shown = 0;
-        while (true)
-        {
-            shown = Mathf.MoveTowards(shown, progress, Time.unscaledDeltaTime * progressCountSpeed);
-            progressTxt.text = (int)shown + "%";
-            if (progressBar)
-                progressBar.fillAmount = shown / 100f;
-            if (shown >= progress)
-                yield break;
-            yield return null;
-        }
     }
 
     public void HandleHide()
     {
-        StopCoroutine("CountProgress");
     }
 
     public void RestartButton()

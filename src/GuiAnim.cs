@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class GuiAnim : MonoBehaviour, IShowable
+public class GuiAnim : MonoBehaviour
 {
     public Vector3 hideDeltaPos = new Vector3(0, 2000, 0);
     public float speed = 8f;
@@ -11,7 +11,6 @@ public class GuiAnim : MonoBehaviour, IShowable
 
     private Vector3 showPos;
     private bool awaked;
-    private System.Action onComplete;
 
     void Awake()
     {
@@ -27,20 +26,18 @@ public class GuiAnim : MonoBehaviour, IShowable
             enabled = false;
     }
 
-    public void Show(System.Action onComplete = null)
+    public void Show()
     {
         Awake();
         show = true;
-        this.onComplete = onComplete;
         gameObject.SetActive(true);
         enabled = true;
     }
 
-    public void Hide(System.Action onComplete = null)
+    public void Hide()
     {
         Awake();
         show = false;
-        this.onComplete = onComplete;
         if (!gameObject.activeInHierarchy)
         {
             transform.localPosition = showPos + hideDeltaPos;
@@ -51,11 +48,6 @@ public class GuiAnim : MonoBehaviour, IShowable
     }
 
     public void ShowWithoutAnim()
-    {
-        ShowImmediately();
-    }
-
-    public void ShowImmediately()
     {
         Awake();
         show = true;
@@ -90,10 +82,5 @@ public class GuiAnim : MonoBehaviour, IShowable
         enabled = false;
         if (!show && disableObjectOnHide)
             gameObject.SetActive(false);
-
-        System.Action callback = onComplete;
-        onComplete = null;
-        if (callback != null)
-            callback();
     }
 }

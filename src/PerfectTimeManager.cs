@@ -146,7 +146,6 @@ public class PerfectTimeManager : MonoBehaviour
         {
             Vector3 crownPosition = GetActiveCrownPosition();
             CrownsCount++;
-            SoundManager.Instance.Play(SoundManager.Sound.crown);
             SceneDiamondsRewardManager.Instance.AddDiamondsRewardIfNeed(
                 (SceneDiamondsRewardManager.LevelDiamondRewardType)((int)SceneDiamondsRewardManager.LevelDiamondRewardType.crown_1 + CrownsCount - 1),
                 crownPosition, GameManager.Instance.UseHardMode);

@@ -379,20 +379,6 @@ public class Shop : MonoBehaviour
 
     public void UpdateLootCrateParams(LootCrateParams newParams)
     {
-        LootCrateParams defaults = DefaultLootCrateParams;
-        if (string.IsNullOrEmpty(newParams.ashTicketType))
-            newParams.ashTicketType = defaults.ashTicketType;
-        if (newParams.ballCratePrice <= 0)
-            newParams.ballCratePrice = defaults.ballCratePrice;
-        if (newParams.hatCratePrice <= 0)
-            newParams.hatCratePrice = defaults.hatCratePrice;
-        if (newParams.dustForTicket <= 0)
-            newParams.dustForTicket = defaults.dustForTicket;
-        if (newParams.dustForDuplicate == null || newParams.dustForDuplicate.Length < defaults.dustForDuplicate.Length)
-            newParams.dustForDuplicate = defaults.dustForDuplicate;
-        if (newParams.rarityChances == null || newParams.rarityChances.Length < defaults.rarityChances.Length)
-            newParams.rarityChances = defaults.rarityChances;
-
         lootCrateParams = newParams;
         UpdateDustBar();
     }

@@ -14,7 +14,6 @@ public static class ShopSlotMeshBuilder
     private static readonly Dictionary<CosmeticItem.Rarity, Mesh> slotBases = new Dictionary<CosmeticItem.Rarity, Mesh>();
     private static readonly Dictionary<CosmeticItem.Rarity, Mesh> unlockedParts = new Dictionary<CosmeticItem.Rarity, Mesh>();
     private static readonly Dictionary<CosmeticItem.Rarity, Mesh> lockedParts = new Dictionary<CosmeticItem.Rarity, Mesh>();
-    private static readonly Dictionary<CosmeticItem.Rarity, Mesh> slotCovers = new Dictionary<CosmeticItem.Rarity, Mesh>();
 
     public static Mesh GetSlotBase(CosmeticItem.Rarity rarity)
     {
@@ -33,7 +32,7 @@ public static class ShopSlotMeshBuilder
 
     public static Mesh GetSlotCover(CosmeticItem.Rarity rarity)
     {
-        return Cached(slotCovers, rarity, () => BuildRingSector("SlotCover", 0, 1, 360, CosmeticItem.Colors.GetRarityColor(rarity, false)));
+        return GetSlotBase(rarity);
     }
 
     private static Mesh Cached(Dictionary<CosmeticItem.Rarity, Mesh> cache, CosmeticItem.Rarity rarity, System.Func<Mesh> build)

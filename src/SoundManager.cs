@@ -10,8 +10,6 @@ public class SoundManager : MonoBehaviour
         coin,
         diamondCounter,
         notification,
-        teleport,
-        crown,
     }
 
     private static SoundManager instance;
@@ -32,7 +30,6 @@ public class SoundManager : MonoBehaviour
     public string sfxPath = "Audio/Sfx/";
     public AudioSource[] sfxSources;
     public int sfxSourcesCount = 4;
-    public float randomPitchRange = 0.05f;
 
     public bool music_on = true;
     public bool sfx_on = true;
@@ -90,7 +87,6 @@ public class SoundManager : MonoBehaviour
         source.Stop();
         source.clip = clip;
         source.volume = volume;
-        source.pitch = randomPitch ? 1f + Random.Range(-randomPitchRange, randomPitchRange) : 1f;
         source.Play();
     }
 

@@ -12,6 +12,5 @@ public class TeleportEffect : MonoBehaviour
             particles[i].Stop();
             particles[i].Play();
         }
-        SoundManager.Instance.Play(SoundManager.Sound.teleport);
     }
 }

@@ -12,10 +12,7 @@ public abstract class VideoTutorialSubPanelBase : MonoBehaviour
 
     private bool basePosSet;
 
-    protected virtual void Awake()
-    {
-        Initialize();
-    }
+    protected abstract void Awake();
 
     protected void OnEnable()
     {
@@ -25,10 +22,7 @@ public abstract class VideoTutorialSubPanelBase : MonoBehaviour
         basePos = transform.localPosition;
     }
 
-    public virtual void Initialize()
-    {
-        initialized = true;
-    }
+    public abstract void Initialize();
 
     public void ShowButton(bool show)
     {

@@ -43,10 +43,7 @@ public class WellcomeOfferController : MonoBehaviour
         PluginManager.PluginManagerIsReadyEvent -= Init;
         if (GameDataManager.PlayerPrefsGetInt(offerEndTimeKey, 0) == 0)
         {
-            int duration;
-            if (!int.TryParse(PluginManager.GetRemoteParameter("_GAME_WELLCOME_OFFER_DURATION_IN_SEC"), out duration))
-                duration = defaultOfferDurationInSec;
-            GameDataManager.PlayerPrefsSetInt(offerEndTimeKey, GameTimer.Instance.GetNowSeconds() + duration);
+            GameDataManager.PlayerPrefsSetInt(offerEndTimeKey, GameTimer.Instance.GetNowSeconds() + defaultOfferDurationInSec);
         }
         initialized = true;
         UpdatePrices();

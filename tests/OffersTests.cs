@@ -4,7 +4,7 @@ using Xunit;
 
 public class OffersTests : GameTest
 {
-    public OffersTests() : base("_GAME_WELLCOME_OFFER_DURATION_IN_SEC=4\n_GAME_SHOW_THIS_TIME_ON_US=true\n") { }
+    public OffersTests() : base("_GAME_SHOW_THIS_TIME_ON_US=true\n") { }
 
     static int Diamonds => MissionsManager.Instance.missionBoardController.Diamonds;
 
@@ -13,6 +13,7 @@ public class OffersTests : GameTest
     [Fact]
     public void WelcomeOfferCountsDownOnTheWallClockAndHidesWhenItExpires()
     {
+        GameDataManager.PlayerPrefsSetInt("wellcomeOfferEndTime", GameTimer.Instance.GetNowSeconds() + 4);
         LeaveFirstStartTutorial();
         Assert.Contains("button WellcomeOffer", Screen);
         Assert.Contains("text WellcomeOfferButton.timerText: 00:00:0", Screen);
