@@ -56,10 +56,10 @@ public static class Commands
         var sb = new StringBuilder();
         sb.AppendLine("board: " + (BoardManager.Instance ? BoardManager.Instance.currentBoard.ToString() : "none"));
         foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
-            if (t.gameObject.activeInHierarchy && t.enabled && !string.IsNullOrEmpty(t.text))
+            if (t.gameObject.activeInHierarchy && t.enabled && !string.IsNullOrEmpty(t.text) && t.transform.lossyScale.sqrMagnitude > 0) // nothing is drawn at scale 0
                 sb.AppendLine("  text " + t.name + ": " + t.text.Replace("\n", " | "));
         foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
-            if (b.gameObject.activeInHierarchy)
+            if (b.isActiveAndEnabled && b.interactable)
                 sb.AppendLine("  button " + b.name);
         return sb.ToString();
     }

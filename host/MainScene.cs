@@ -89,6 +89,11 @@ public static class MainScene
         preview.gameObject.AddComponent<PlayerPreviewObject>();
         levelSelect.previewBallAnim = preview;
         levelSelect.menuMusic = Add<AudioSource>("MenuMusic", p);
+        levelSelect.menuMusic.clip = Resources.Load<AudioClip>("Audio/Music/Menu");
+        levelSelect.menuMusic.loop = true;
+        levelSelect.notificationAnim = Add<GuiRectAnim>("Notification", p);
+        levelSelect.notificationAnim.hideImmediatelyAtAwake = levelSelect.notificationAnim.disableObjectOnHide = true;
+        levelSelect.notificationTxt = Label(levelSelect.notificationAnim.transform, "NotificationText");
         levelSelect.nextLevelButton = Btn(p, "NextLevel", levelSelect.NextLevelButton).gameObject;
         levelSelect.previousLevelButton = Btn(p, "PreviousLevel", levelSelect.PreviousLevelButton).gameObject;
         Btn(p, "Play", levelSelect.PlayButton);
@@ -138,7 +143,8 @@ public static class MainScene
         // settings
         p = Panel(B.settings);
         var settings = On<Settings>(B.settings);
-        settings.settDeb = Add<SettingsDebug>("SettingsDebug", p);
+        settings.settDeb = On<SettingsDebug>(B.settings);
+        Transform debug = (settings.settDeb.popupObj = Child(p, "DebugPopup")).transform; // a development build's tools
         settings.autoplayerObject = autoplayer;
         settings.soundsButtonTxt = Label(Btn(p, "Sounds", settings.SwitchSounds).transform, "SoundsLabel");
         settings.musicButtonTxt = Label(Btn(p, "Music", settings.SwitchMusic).transform, "MusicLabel");
@@ -149,14 +155,17 @@ public static class MainScene
         Btn(p, "About", settings.ShowAbout);
         Btn(p, "Tutorial", settings.SwitchSettingsTutorialShowHide);
         Btn(p, "Leaderboard", gm.ShowLeaderboards);
-        Btn(p, "UnlockAllLevels", settings.UnlockAllLevels);
-        Btn(p, "AddHearts", settings.AddHearts);
-        Btn(p, "AddBalls", settings.AddBalls);
-        Btn(p, "UnlockAllBallsAndHats", settings.UnlockAllBallsAndHats);
-        Btn(p, "AddMoney", settings.AddMoney);
-        Btn(p, "Autoplay", settings.SwitchSilentAutoplay);
-        Btn(p, "ShowFps", settings.SwitchShowFps);
-        Btn(p, "ClearPrefs", settings.settDeb.PopupOk);
+        Btn(debug, "UnlockAllLevels", settings.UnlockAllLevels);
+        Btn(debug, "AddHearts", settings.AddHearts);
+        Btn(debug, "AddBalls", settings.AddBalls);
+        Btn(debug, "UnlockAllBallsAndHats", settings.UnlockAllBallsAndHats);
+        Btn(debug, "AddMoney", settings.AddMoney);
+        settings.silentAutoplayButtonTxt = Label(Btn(debug, "Autoplay", settings.SwitchSilentAutoplay).transform, "AutoplayLabel");
+        settings.showFpsButtonTxt = Label(Btn(debug, "ShowFps", settings.SwitchShowFps).transform, "ShowFpsLabel");
+        settings.hideDebugButtonTxt = Label(debug, "HideDebugLabel");
+        settings.gcCollectButtonTxt = Label(debug, "GCCollectLabel");
+        Btn(debug, "ClearPrefs", settings.settDeb.PopupOk);
+        Btn(debug, "No", settings.settDeb.PopupNo);
         Btn(p, "Back", back);
 
         // shop
@@ -181,6 +190,8 @@ public static class MainScene
         shop.hatNameText = Label(shop.hatsView.transform, "HatName");
         Btn(shop.ballsView.transform, "NextBall", gm.shopBallsScroller.Next);
         Btn(shop.hatsView.transform, "NextHat", gm.shopHatsScroller.Next);
+        Btn(shop.ballsView.transform, "PreviousBall", gm.shopBallsScroller.Previous);
+        Btn(shop.hatsView.transform, "PreviousHat", gm.shopHatsScroller.Previous);
         shop.ballCratePriceText = Label(Btn(shop.lotteryView.transform, "BallCrate", shop.OpenBallCrate).transform, "BallCratePrice");
         shop.hatCratePriceText = Label(Btn(shop.lotteryView.transform, "HatCrate", shop.OpenHatCrate).transform, "HatCratePrice");
         Btn(p, "GetDiamonds", gm.ShowDiamondShop);
@@ -211,6 +222,11 @@ public static class MainScene
         energy.buyXEnergyForVideoButtonObject = Btn(p, "LivesForVideo", energy.ShowVideoToRefillEnergy).gameObject;
         energy.buyXEnergyForDiamondsButtonObject = Btn(p, "LivesForDiamonds", energy.AddEnergyBuy5For100Diamonds).gameObject;
         energy.infiniteEnergyButtonObject = Btn(p, "InfiniteLives", energy.InfiniteEnergyButton).gameObject;
+        GameObject filling = Child(p, "Filling"), infinite = Child(p, "Infinite");
+        energy.objectsEnabledOnlyIfFilling = new[] { filling };
+        energy.timeToNextEnergyIncreaseTxt = new[] { Label(filling.transform, "NextLifeTime") };
+        energy.objectsEnabledOnlyIfInfinite = new[] { infinite };
+        energy.timeToInfiniteEnergyEndsTxt = new[] { Label(infinite.transform, "InfiniteLivesTime") };
         Btn(p, "Back", back);
 
         // rate me, tutorial, missions
@@ -347,7 +363,13 @@ public static class MainScene
     static MenuCrownHolder[] Crowns(Transform parent)
     {
         var crowns = new MenuCrownHolder[3];
-        for (int i = 0; i < 3; i++) crowns[i] = Add<MenuCrownHolder>("Crown" + i, parent);
+        for (int i = 0; i < 3; i++)
+        {
+            crowns[i] = Add<MenuCrownHolder>("CrownHolder" + i, parent);
+            Text crown = Label(crowns[i].transform, "Crown" + i);
+            crown.text = "crown"; // placeholder art for a crown the level holds
+            crowns[i].enabledCrown = crown.gameObject;
+        }
         return crowns;
     }
 
@@ -400,7 +422,9 @@ public static class MainScene
         Set(panel, "labelsParents", new[] { labels });
         Set(panel, "duplicateText", Label(labels.transform, "RolledKind"));
         Set(panel, "itemNameText", Label(labels.transform, "RolledName"));
-        var rarity = Add<Image>("Rarity", t);
+        Transform rolledItem = Child(t, "RolledItem").transform; // scaled to nothing while no item is shown
+        Set(panel, "rolledItemParent", rolledItem);
+        var rarity = Add<Image>("Rarity", rolledItem);
         Label(rarity.transform, "RarityLabel");
         Set(panel, "rarityLabel", rarity);
         var back = Add<GuiRectAnim>("RolledBack", t);
@@ -443,7 +467,6 @@ public static class MainScene
     {
         var anim = Add<BoardAnim>(board + "Board", canvas);
         var panel = Add<GuiAnim>("Panel", anim.transform);
-        panel.hideImmediatelyAtAwake = false;
         anim.guiAnims = new[] { panel };
         uiParents[anim.gameObject] = panel.transform;
         boards[(int)board] = anim;

@@ -4,7 +4,7 @@ public class GuiAnim : MonoBehaviour
 {
     public Vector3 hideDeltaPos = new Vector3(0, 2000, 0);
     public float speed = 8f;
-    public bool hideImmediatelyAtAwake = true;
+    public bool hideImmediatelyAtStart = true;
     public bool disableObjectOnHide = true;
 
     public bool show;
@@ -19,11 +19,15 @@ public class GuiAnim : MonoBehaviour
 
         awaked = true;
         showPos = transform.localPosition;
-
-        if (hideImmediatelyAtAwake)
-            HideImmediately();
-        else
+        if (!hideImmediatelyAtStart)
             enabled = false;
+    }
+
+    // At Start rather than Awake, so that the scripts around it start while it is still active.
+    void Start()
+    {
+        if (hideImmediatelyAtStart && !show)
+            HideImmediately();
     }
 
     public void Show()

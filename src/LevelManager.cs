@@ -99,12 +99,6 @@ public class LevelManager : MonoBehaviour
 
         currentLevelInfo = levelsInfoList[index];
 
-        if (!EnergyManager.Instance.HasEnergy())
-        {
-            BoardManager.Instance.SwitchBoard(BoardManager.Board.energy);
-            return;
-        }
-
         ExponeaManager.Instance.startLevelParameters.startCause = ExponeaManager.StartLevelParameters.StartCause.menu;
         BoardManager.Instance.SwitchBoard(BoardManager.Board.loading);
         LoadLevel(levelID);

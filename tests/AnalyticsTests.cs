@@ -6,6 +6,7 @@ using Xunit;
 
 public class AnalyticsTests : GameTest
 {
+    public AnalyticsTests() : base(null, developmentBuild: true) { } // autoplay is a development build's tool
     // The k=v pairs of each "[analytics] <sdk> <event>" line of events.log, in order.
     List<Dictionary<string, string>> Events(string sdkEvent) => EventsLog.Split('\n')
         .Where(l => l.TrimEnd().StartsWith("[analytics] " + sdkEvent + " ") || l.TrimEnd() == "[analytics] " + sdkEvent)

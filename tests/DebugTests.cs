@@ -3,6 +3,8 @@ using Xunit;
 
 public class DebugTests : GameTest
 {
+    public DebugTests() : base(null, developmentBuild: true) { }
+
     static void OpenSettings()
     {
         LeaveFirstStartTutorial();
@@ -43,7 +45,7 @@ public class DebugTests : GameTest
     {
         OpenSettings();
         Cmd("press Autoplay");
-        Assert.Contains("text Settings.silentAutoplayButtonTxt: Silent autoplay: ON", Screen);
+        Assert.Contains("text AutoplayLabel: Silent autoplay: ON", Screen);
         Assert.True(Settings.Instance.autoplayerObject.activeSelf);
 
         Cmd("back", "wait 1", "press Play", "wait 3", "press Start", "wait 40");
@@ -59,7 +61,7 @@ public class DebugTests : GameTest
         OpenSettings();
         SettingsDebug debug = Settings.Instance.settDeb;
         Assert.True(debug.popupObj.activeSelf); // a debug build opens it with the board
-        Cmd("press ClearPrefs");
+        Cmd("press No");
         Assert.False(debug.popupObj.activeSelf);
 
         Engine.SetTouchCount(4);

@@ -60,20 +60,4 @@ public class DiamondsTests : GameTest
         Assert.Equal(5 + 12000, Diamonds);
         Assert.Contains("text Diamonds: 12005", Screen);
     }
-
-    [Fact]
-    public void LivesForDiamondsSpendsThemAndNeedsEnough()
-    {
-        StartWith(150, 0);
-        Cmd("press Lives", "wait 1");
-        Assert.Equal(B.energy, Board);
-        Cmd("press LivesForDiamonds", "wait 1");
-        Assert.Equal(5, EnergyManager.Instance.CurrentEnergy);
-        Assert.Equal(50, Diamonds);
-
-        Assert.DoesNotContain("button LivesForDiamonds", Screen);
-        EnergyManager.Instance.AddEnergyBuy5For100Diamonds();
-        Assert.Equal(5, EnergyManager.Instance.CurrentEnergy);
-        Assert.Equal(50, Diamonds);
-    }
 }

@@ -40,7 +40,7 @@ public class EnergyTests : GameTest
         Cmd("wait 6", "press Restart", "wait 3", "press Start", "wait 1");
         Assert.Equal(BoardManager.Board.energy, Board);
         Assert.Contains("energyCountTxt[0]: 0/10", Screen);
-        Assert.Contains("timeToNextEnergyIncreaseTxt[0]: 00:0", Screen);
+        Assert.Contains("text NextLifeTime: 00:0", Screen);
 
         Thread.Sleep(3600); // the wall-clock interval, shortened to 3 s by the remote config
         Cmd("wait 1");
@@ -50,17 +50,19 @@ public class EnergyTests : GameTest
     }
 
     [Fact]
-    public void PlayWithNoLivesOpensTheBoardWhereAVideoRefillsThem()
+    public void StartWithNoLivesOpensTheBoardWhereAVideoRefillsThem()
     {
         Run(0);
-        Cmd("press Play", "wait 1");
+        Cmd("press Play", "wait 3", "press Start", "wait 1");
         Assert.Equal(BoardManager.Board.energy, Board);
-        Assert.False(LevelManager.Instance.isLevelLoaded);
+        Assert.False(GameManager.Instance.IsPlaying);
 
         Cmd("press LivesForVideo", "wait 1");
         Assert.Equal(10, Energy.CurrentEnergy);
-        Assert.Contains("energyCountTxt[0]: 10/10", Screen);
         Assert.Contains("source=get_lives", EventsLog);
+        Assert.Equal(BoardManager.Board.gameplay, Board);
+        Cmd("press Start");
+        Assert.True(GameManager.Instance.IsPlaying);
     }
 
     [Fact]
@@ -87,8 +89,8 @@ public class EnergyTests : GameTest
 
         PluginManager.SimulatePurchaseSuccessForTest("proPack");
         Cmd("wait 1", "press Lives", "wait 1");
-        Until(() => Screen.Contains("timeToInfiniteEnergyEndsTxt"));
-        Assert.Contains("timeToInfiniteEnergyEndsTxt[0]: 23:59:", Screen);
+        Until(() => Screen.Contains("InfiniteLivesTime"));
+        Assert.Contains("text InfiniteLivesTime: 23:59:", Screen);
         Cmd("press Back", "wait 1", "press Play", "wait 3", "press Start", "wait 6", "press Restart", "wait 3", "press Start");
         Assert.True(GameManager.Instance.IsPlaying);
         Assert.Equal(1, Energy.CurrentEnergy);
@@ -103,7 +105,7 @@ public class EnergyTests : GameTest
         Start();
         Cmd("press Lives", "wait 1");
         Assert.Equal(0, Energy.CurrentEnergy);
-        Assert.Contains("timeToNextEnergyIncreaseTxt[0]: 01:", Screen);
+        Assert.Contains("text NextLifeTime: 01:", Screen);
 
         GameDataManager.SetInt(P.nextEnergyIncreaseTime, Now - 1);
         Start();
@@ -117,8 +119,8 @@ public class EnergyTests : GameTest
         GameDataManager.SetInt(P.startEnergyInfinite24hTime, Now - 3570);
         Run(0);
         Cmd("press Lives", "wait 1");
-        Until(() => Screen.Contains("timeToInfiniteEnergyEndsTxt"));
-        Assert.Contains("timeToInfiniteEnergyEndsTxt[0]: 23:00:", Screen);
+        Until(() => Screen.Contains("InfiniteLivesTime"));
+        Assert.Contains("text InfiniteLivesTime: 23:00:", Screen);
         Assert.True(Energy.HasEnergy());
 
         GameDataManager.SetInt(P.startEnergyInfinite24hTime, Now - 86400);

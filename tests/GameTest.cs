@@ -8,8 +8,10 @@ public abstract class GameTest : IDisposable
 {
     protected readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
-    protected GameTest(string remoteConfig = null)
+    // developmentBuild: the start is a development build, whose debug tools the settings board opens.
+    protected GameTest(string remoteConfig = null, bool developmentBuild = false)
     {
+        Environment.SetEnvironmentVariable("DEVELOPMENT_BUILD", developmentBuild ? "1" : null);
         Directory.CreateDirectory(dataDir);
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
         string config = null;

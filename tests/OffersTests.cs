@@ -4,7 +4,7 @@ using Xunit;
 
 public class OffersTests : GameTest
 {
-    public OffersTests() : base("_GAME_SHOW_THIS_TIME_ON_US=true\n") { }
+    public OffersTests() : base("_GAME_SHOW_THIS_TIME_ON_US=true\n", developmentBuild: true) { }
 
     static int Diamonds => MissionsManager.Instance.missionBoardController.Diamonds;
 
@@ -52,21 +52,21 @@ public class OffersTests : GameTest
     [Fact]
     public void WhenLivesRunOutTheFirstRefillIsOnUsOnlyOnce()
     {
-        GameDataManager.SetInt(GameDataManager.PrefsType.currentEnergy, 1);
+        GameDataManager.SetInt(GameDataManager.PrefsType.currentEnergy, 0);
         Start();
         LeaveFirstStartTutorial();
-        Cmd("press Play", "wait 3", "press Start", "wait 6", "press Restart", "wait 3", "press Start", "wait 0.5");
+        Cmd("press Play", "wait 3", "press Start", "wait 0.5");
         Assert.Equal(BoardManager.Board.energy, Board);
         Cmd("wait 1");
         Assert.Equal(BoardManager.Board.energyTutorial, Board);
         Assert.Contains("text EnergyTutorialController.energyTxt[0]: 0/10", Screen);
 
-        Cmd("press Ok", "wait 1");
-        Assert.Equal(10, EnergyManager.Instance.CurrentEnergy);
-        Assert.Equal(BoardManager.Board.gameplay, Board);
+        Cmd("press Ok", "wait 1", "press Start");
+        Assert.True(GameManager.Instance.IsPlaying);
+        Assert.Equal(9, EnergyManager.Instance.CurrentEnergy);
 
         EnergyManager.Instance.CurrentEnergy = 0;
-        Cmd("press Start", "wait 2");
+        Cmd("wait 6", "press Restart", "wait 3", "press Start", "wait 2");
         Assert.Equal(BoardManager.Board.energy, Board);
     }
 

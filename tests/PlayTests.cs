@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Death = ExponeaManager.EndLevelParameters.DeathCause;
@@ -9,6 +10,7 @@ public class PlayTests : GameTest
     static Brick BallBrick => PlayerMovingTowards.Instance.currentPlayerBrick;
     static Vector3 BallPos => PlayerMovingTowards.Instance.transform.position;
     static ExponeaManager.EndLevelParameters Run => ExponeaManager.Instance.endLevelParameters;
+    static int Crowns => Screen.Split('\n').Count(l => l.EndsWith(": crown"));
 
     // GameTimer.CorrectTime measures a tap on brick d against step d + 0.5 (the ball on the centre of brick d):
     // runs the frames before it, so that the tap lands on that step.
@@ -73,6 +75,7 @@ public class PlayTests : GameTest
         Assert.Equal(BoardManager.Board.gameOver, Board);
         foreach (string line in new[] { "resultTxt: Level complete!", "progressTxt: 100%", "bestProgressTxt: Best 100%", "comboTxt: Combo x 5" })
             Assert.Contains("text GameOverBoard." + line, Screen);
+        Assert.Equal(3, Crowns);
 
         Cmd("press NextLevel", "wait 1");
         Assert.Equal(BoardManager.Board.levelSelect, Board);
@@ -82,6 +85,9 @@ public class PlayTests : GameTest
         Assert.Equal(3, GameDataManager.Instance.GetLevelCrowns(1));
         Assert.Equal(5, GameDataManager.Instance.GetLevelMaxCombo(1));
         Assert.True(GameDataManager.Instance.IsLevelUnlocked(2));
+        Cmd("wait 1", "press PreviousLevel", "wait 1.5");
+        Assert.Contains("text MenuLevelObject.levelName: Castle", Screen);
+        Assert.Equal(3, Crowns);
     }
 
     [Fact]

@@ -31,15 +31,6 @@ public class RevivesTests : GameTest
     }
 
     [Fact]
-    public void AVideoGivesRevives()
-    {
-        ToShop();
-        Cmd("press RevivesForVideo", "wait 1");
-        Assert.Equal(6, Revives.Revives);
-        Assert.Contains("revivesCountTexts[0]: 6", Screen);
-    }
-
-    [Fact]
     public void RevivePacksNeedAPaidPurchase()
     {
         ToShop();

@@ -3,6 +3,7 @@ using Xunit;
 
 public class SaveTests : GameTest
 {
+    public SaveTests() : base(null, developmentBuild: true) { } // autoplay is a development build's tool
     static GameDataManager Data => GameDataManager.Instance;
     static int Diamonds => MissionsManager.Instance.missionBoardController.Diamonds;
     static int Lives => EnergyManager.Instance.CurrentEnergy;

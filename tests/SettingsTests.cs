@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -16,15 +17,36 @@ public class SettingsTests : GameTest
         Assert.Equal(BoardManager.Board.settings, Board);
     }
 
+    static bool ClickPlays => SoundManager.Instance.sfxSources.Any(s => s.isPlaying && s.clip.name == "buttonDown");
+
+    static bool MenuMusicPlays => LevelSelectBoardController.Instance.menuMusic.isPlaying;
+
+    [Fact]
+    public void AReleaseStartOffersNoDebugTool()
+    {
+        OpenSettings();
+        Assert.False(Settings.Instance.settDeb.popupObj.activeInHierarchy);
+        Assert.DoesNotContain("button AddMoney", Screen);
+        Assert.False(Commands.Press("AddMoney"));
+        Assert.Equal(0, MissionsManager.Instance.missionBoardController.Diamonds);
+    }
+
     [Fact]
     public void SoundsAndMusicSwitchOffAndStayOffInTheNextRun()
     {
-        OpenSettings();
+        LeaveFirstStartTutorial();
+        Assert.True(MenuMusicPlays);
+        OpenSettings(false);
         Assert.Contains("text SoundsLabel: Sounds on", Screen);
-        Cmd("press Sounds", "press Music");
+        Cmd("press Music");
+        Assert.True(ClickPlays);
+        Cmd("press Sounds", "press Music", "press Music");
+        Assert.False(ClickPlays);
         Assert.Contains("text SoundsLabel: Sounds off", Screen);
         Assert.Contains("text MusicLabel: Music off", Screen);
-        Assert.False(LevelSelectBoardController.Instance.menuMusic.isPlaying);
+        Cmd("back", "wait 1");
+        Assert.Equal(BoardManager.Board.levelSelect, Board);
+        Assert.False(MenuMusicPlays);
 
         Start();
         Assert.False(SoundManager.Instance.sfx_on);
@@ -34,6 +56,8 @@ public class SettingsTests : GameTest
         Cmd("press Music");
         Assert.Contains("text MusicLabel: Music on", Screen);
         Assert.Equal(1, GameDataManager.PlayerPrefsGetInt("music_on", 0));
+        Cmd("back", "wait 1");
+        Assert.True(MenuMusicPlays);
     }
 
     [Fact]

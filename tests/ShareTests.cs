@@ -5,7 +5,7 @@ using B = BoardManager.Board;
 
 public class ShareTests : GameTest
 {
-    public ShareTests() : base("_GAME_SHOW_SHARE_BUTTON=true\n_GAME_SHOW_RATE_ME_POPUP=true\n") { }
+    public ShareTests() : base("_GAME_SHOW_SHARE_BUTTON=true\n_GAME_SHOW_RATE_ME_POPUP=true\n", developmentBuild: true) { }
 
     const string StoreUrl = "[url] market://details?id=com.example.game";
 

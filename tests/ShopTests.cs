@@ -5,7 +5,7 @@ public class ShopTests : GameTest
 {
     // Remote crate rules: every roll is rare (Ruby, Crown), hat crates cost 300, a rare duplicate gives 10 dust, 20 dust make a ticket for balls.
     public ShopTests() : base("LOOT_CRATE_PARAMS={\"ashTicketType\":\"ball\",\"ballCratePrice\":100,\"hatCratePrice\":300," +
-        "\"dustForTicket\":20,\"dustForDuplicate\":[5,10,25,50],\"rarityChances\":[0,100,0,0]}\n") { }
+        "\"dustForTicket\":20,\"dustForDuplicate\":[5,10,25,50],\"rarityChances\":[0,100,0,0]}\n", developmentBuild: true) { }
 
     static Shop Shop => Shop.Instance;
     static int Diamonds => MissionsManager.Instance.missionBoardController.Diamonds;
@@ -39,7 +39,9 @@ public class ShopTests : GameTest
         Assert.Contains("text HatName: No hat", Screen);
         Cmd("press NextHat", "wait 1");
         Assert.Contains("text HatName: Cap", Screen);
-        Cmd("press SelectHat", "wait 1");
+        Cmd("press PreviousHat", "wait 1");
+        Assert.Contains("text HatName: No hat", Screen);
+        Cmd("press NextHat", "wait 1", "press SelectHat", "wait 1");
         Assert.Equal(0, Shop.CurrentHatIndex);
         Assert.DoesNotContain("button SelectHat", Screen);
 

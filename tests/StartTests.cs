@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -7,6 +8,7 @@ public class StartTests : GameTest
     public void StartCountsTheSessionAndShowsThePreludeTutorialThenLevelSelect()
     {
         Assert.Equal(BoardManager.Board.videoTutorial, Board);
+        Assert.Equal("  button Back", string.Join("|", Screen.Split('\n').Where(l => l.StartsWith("  button")))); // no other board's
         int sessions = GameDataManager.GetInt(GameDataManager.PrefsType.SessionNumber, 0);
 
         Cmd("wait 1", "press Next", "wait 1", "press Next", "wait 1");

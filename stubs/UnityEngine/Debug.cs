@@ -5,7 +5,8 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool isDebugBuild => true;
+        // A development build only when the start is told so, as Unity's "Development Build" option makes one.
+        public static bool isDebugBuild => Environment.GetEnvironmentVariable("DEVELOPMENT_BUILD") == "1";
 
         public static void Log(object message) => Console.WriteLine(Format(message));
         public static void Log(object message, Object context) => Log(message);
