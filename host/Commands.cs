@@ -59,7 +59,7 @@ public static class Commands
             if (t.gameObject.activeInHierarchy && t.enabled && !string.IsNullOrEmpty(t.text) && t.transform.lossyScale.sqrMagnitude > 0) // nothing is drawn at scale 0
                 sb.AppendLine("  text " + t.name + ": " + t.text.Replace("\n", " | "));
         foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>())
-            if (b.isActiveAndEnabled && b.interactable)
+            if (b.Pressable)
                 sb.AppendLine("  button " + b.name);
         return sb.ToString();
     }

@@ -110,10 +110,13 @@ namespace UnityEngine.UI
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
-        // Stand-in only: a click on the button, which Unity passes on only while the button is active, enabled and interactable.
+        // Stand-in only: whether a click reaches the button, which Unity passes on only while it is active, enabled and interactable.
+        public bool Pressable => isActiveAndEnabled && interactable;
+
+        // Stand-in only: a click on the button.
         public bool Press()
         {
-            if (!isActiveAndEnabled || !interactable) return false;
+            if (!Pressable) return false;
             onClick.Invoke();
             return true;
         }
