@@ -53,6 +53,12 @@ public class AndroidEtceteraProvider : MonoBehaviour
     }
   }
 
+  public void OnPopupCancelled(){
+    if (PopupCancelledEvent != null) {
+      PopupCancelledEvent();
+    }
+  }
+
   public void OnPomptFinished(string text){
     if (PromptWithOneFieldFinishedEvent != null) {
       PromptWithOneFieldFinishedEvent(text);
@@ -88,7 +94,7 @@ public class AndroidEtceteraProvider : MonoBehaviour
     EtceteraAndroidManager.promptFinishedWithTextEvent += OnPomptFinished;
     EtceteraAndroidManager.twoFieldPromptFinishedWithTextEvent += OnPomptFinished;
     EtceteraAndroidManager.promptCancelledEvent += OnPomptCancelled;
-    EtceteraAndroidManager.alertCancelledEvent += OnPomptCancelled;
+    EtceteraAndroidManager.alertCancelledEvent += OnPopupCancelled;
 
     EtceteraAndroid.initTTS();
 
@@ -141,7 +147,7 @@ public class AndroidEtceteraProvider : MonoBehaviour
       Debug.Log("[PM] Try To Show UpdatePopup");
       OnFalseBackFromBackground();
       PlayerPrefs.SetInt("updatePopupCounter", 1);
-      EtceteraAndroid.showAlertPrompt("What's new in " + actualVersion, string.Empty, string.Empty, updateDescription,  "Wait", "Update Now");
+      EtceteraAndroid.showAlert("What's new in " + actualVersion, updateDescription, "Wait", "Update Now");
     }
   }
 

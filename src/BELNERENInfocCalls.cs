@@ -77,7 +77,7 @@ internal static class BELNERENInfocCalls
         string architectureValue = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE");
 
         // Verify that it is in fact a 64-bit system
-        if (string.IsNullOrEmpty(architectureValue) || architectureValue.Substring(0, 3) == "x86")
+        if (string.IsNullOrEmpty(architectureValue) ? !Environment.Is64BitOperatingSystem : architectureValue.Substring(0, 3) == "x86")
         {
             // Device is 32-bit
             return (0);
@@ -93,7 +93,7 @@ internal static class BELNERENInfocCalls
         long firstInstallTime = GameDataManager.PlayerPrefsGetInt("InfocFirstInstallTime", 0, true, true);
         if (firstInstallTime == 0)
         {
-            firstInstallTime = DateTime.Now.Ticks;
+            firstInstallTime = getUnixTimestamp();
             GameDataManager.PlayerPrefsSetInt("InfocFirstInstallTime", (int)firstInstallTime, true);
         }
         var parameters = new Dictionary<string, string>();

@@ -183,7 +183,6 @@ public class IOSAdMobProvider : MonoBehaviour, IProvider
       whileCachingInterstitial = false;
       if (PMLogger.DEBUG) PMLogger.Log("ADMOB::interstitialFailedToReceiveAdEvent with text=" + text);
       OnInterstitialCachedFailEvent("AdMob");
-      StartCoroutine(WaitBeforeFail());
     };
 
     AdMobAndroidManager.rewardBasedAdFailedEvent += delegate(string param) {
@@ -214,6 +213,8 @@ public class IOSAdMobProvider : MonoBehaviour, IProvider
 
     AdMobAndroidManager.interstitialDismissingScreenEvent += delegate() {
       if (PMLogger.DEBUG) PMLogger.Log("ADMOB::interstitialDidDismissEvent");
+      isAdShowed = false;
+      StartCoroutine(WaitBeforeAdEnd());
     };
 
     AdMobAndroidManager.rewardBasedAdDidClosedEvent += delegate() {
@@ -260,11 +261,10 @@ public class IOSAdMobProvider : MonoBehaviour, IProvider
       AdMobAndroid.displayInterstitial();
       isAdShowed = true;
       hasCachedInterestitial = false;
-      StartCoroutine(WaitBeforeAdEnd());
     }
     else
     {
-      CacheInterstitial(variant);
+      CacheInterstitialDFP(variant, interstitalId);
       StartCoroutine(WaitBeforeFail());
     }
 

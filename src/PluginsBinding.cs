@@ -377,7 +377,6 @@ public class PluginsBinding : MonoBehaviour
 				break;
 			case BonusType.refillEnergy:
 				EnergyManager.Instance.VideoAdClosed();
-				EventManager.TrackGAEvent(EventManager.GAEventType.ScrEnergy_Video_Watched);
 				ExponeaManager.Instance.TrackVideoAdEvents(ExponeaManager.Event.ad_failed, ExponeaManager.VideoAdSource.get_lives, "", "");
 				if (LevelManager.Instance.isLevelLoaded) {
 					BELNERENInfocCalls.Ads(BELNERENInfocCalls.AdsScene.get_free_hp, BELNERENInfocCalls.AdsType.reward_video, BELNERENInfocCalls.AdsAction.fail_show, true, adsRewardCounter, "", 0);
@@ -645,11 +644,14 @@ public class PluginsBinding : MonoBehaviour
 
 	public void UpdatePricesForEmpty()
 	{
-		if (priceTexts.Length>0 && priceTexts[0].text == string.Empty)
+		if (priceTexts.Length>0 && (priceTexts[0] == null || priceTexts[0].text == string.Empty))
 		{
 			for (int i = 0; i < priceTexts.Length; i++)
 			{
-				priceTexts[i].text = GetInAppFormattedPrice((ProductName)i);
+				if(priceTexts[i] != null)
+				{
+					priceTexts[i].text = GetInAppFormattedPrice((ProductName)i);
+				}
 			}
 		}
 	}
@@ -683,6 +685,7 @@ public class PluginsBinding : MonoBehaviour
 		}
 		if (!PluginManager.IsPluginManagerReady)
 		{
+			HideWaitingScreen();
 			return;
 		}
 
@@ -899,7 +902,7 @@ public class PluginsBinding : MonoBehaviour
 
 	void IncreaseCounterInterstitial()
 	{
-		if (lastAdDay.DayOfYear != System.DateTime.UtcNow.DayOfYear)
+		if (lastAdDay.Date != System.DateTime.UtcNow.Date)
 		{
 			ResetAdsCounters();
 		}
@@ -910,7 +913,7 @@ public class PluginsBinding : MonoBehaviour
 
 	void IncreaseCounterReward()
 	{
-		if (lastAdDay.DayOfYear != System.DateTime.UtcNow.DayOfYear)
+		if (lastAdDay.Date != System.DateTime.UtcNow.Date)
 		{
 			ResetAdsCounters();
 		}
