@@ -43,6 +43,11 @@ public class BoardManager : MonoBehaviour {
         PluginManager.DisableAllTouchesEvent += DisableCanvas;
     }
 
+    void OnDestroy() {
+        PluginManager.EnableAllTouchesEvent -= EnableCanvas;
+        PluginManager.DisableAllTouchesEvent -= DisableCanvas;
+    }
+
     void EnableCanvas() {
         canvas.targetDisplay = 0;
     }

@@ -41,16 +41,6 @@ public class GameColorManager : MonoBehaviour
 
     void HandleLevelLoadStarts(int levelID)
     {
-        if (OnColorChanged == null)
-            return;
-
-        foreach (Delegate listener in OnColorChanged.GetInvocationList())
-        {
-            UnityEngine.Object target = listener.Target as UnityEngine.Object;
-            if (listener.Target is UnityEngine.Object && target == null)
-                OnColorChanged -= (Action)listener;
-        }
-
         if (OnColorChanged != null)
             OnColorChanged();
     }

@@ -116,7 +116,9 @@ public class GuiRectAnim : MonoBehaviour, IShowable {
 			}
 		}
 		
-		this.enabled = false;
+		if(!showShowAnimAtAwake){
+			this.enabled = false;
+		}
 		if(DEBUG){
 			Debug.LogError("END Start");
 		}
@@ -155,7 +157,7 @@ public class GuiRectAnim : MonoBehaviour, IShowable {
 			myButton.interactable = false;
 		}
 		Hide();
-		transform.Translate(hidePos);
+		trans.localPosition = hidePosLocal;
 		
 		if(disableObjectOnHide){
 			gameObject.SetActive(false);

@@ -58,6 +58,9 @@ public class GuiTextAnim : MonoBehaviour, IShowable {
 	}
 	
 	public void SetColor(Color newShowColor){
+		if(! awaked){
+			this.Awake();
+		}
 		showColor = newShowColor;
 		hideColor = showColor;
 		hideColor.a = 0;

@@ -109,7 +109,12 @@ public class MaterialManager : MonoBehaviour
         }
 
         SkinnedMeshRenderer skinnedMeshRenderer = renderer as SkinnedMeshRenderer;
-        Mesh mesh = skinnedMeshRenderer ? skinnedMeshRenderer.sharedMesh : renderer.GetComponent<MeshFilter>().sharedMesh;
+        MeshFilter meshFilter = renderer.GetComponent<MeshFilter>();
+        Mesh mesh = skinnedMeshRenderer ? skinnedMeshRenderer.sharedMesh : meshFilter ? meshFilter.sharedMesh : null;
+        if (mesh == null)
+        {
+            return null;
+        }
         if (!mesh.isReadable)
         {
             Debug.LogWarning(renderer.gameObject.name + ": mesh is not readable, cannot prepare batching!");

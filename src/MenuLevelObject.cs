@@ -45,6 +45,7 @@ public class MenuLevelObject : MonoBehaviour
     private GameObject objectCombo;
     [SerializeField]
     private Text textCombo;
+    private Color textComboColor;
 
     [SerializeField]
     private GameObject temporaryUnlockObject;
@@ -106,6 +107,7 @@ public class MenuLevelObject : MonoBehaviour
         levelName.text = levelInfoData.name;
         namePosition = levelName.rectTransform.anchoredPosition;
         lockPosition = lockClosed.rectTransform.anchoredPosition;
+        textComboColor = textCombo.color;
 
         gradientTop.GetComponent<GuiImageAnim>().SetColor(levelInfoData.levelColorInfo.gradientLevelList0);
         if (levelInfoData.levelColorInfo.gradientLevelList0.a <= 0.01f)
@@ -539,6 +541,7 @@ public class MenuLevelObject : MonoBehaviour
             else
             {
                 textCombo.GetComponent<TextTranslator>().SetKey("Combo", " x " + combo);
+                textCombo.color = textComboColor;
             }
         }
         else

@@ -187,7 +187,7 @@ public class PathMarker : MonoBehaviour
 	Color c1;
 
 	IEnumerator ShowCor(){
-		yield return 0.5f;
+		yield return new WaitForSeconds(0.5f);
 		float factor = 0;
 		float speed = 3;
 		do {

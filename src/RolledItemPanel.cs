@@ -88,7 +88,7 @@ public class RolledItemPanel : MonoBehaviour {
 
 		rolledObject.transform.parent = rolledItemParent;
 
-		var b = rolledObject.GetComponentInChildren<MeshFilter>().mesh.bounds;
+		var b = rolledObject.GetComponentInChildren<MeshFilter>().sharedMesh.bounds;
 
 		rolledObject.transform.localPosition = Vector3.zero;
 		var max = Mathf.Max(Mathf.Max(b.size.x, b.size.y), b.size.z);
@@ -308,11 +308,13 @@ public class RolledItemPanel : MonoBehaviour {
             return;
 
 
+        GameObject hiddenObject = rolledObject;
+        Transform hiddenParts = partsParent;
         LeanTween.scale(rolledItemParent.gameObject, Vector3.zero, .4f).setOnComplete(() =>
 			{
-				Destroy(rolledObject.gameObject);
-				if(partsParent != null)
-					Destroy(partsParent.gameObject);
+				Destroy(hiddenObject);
+				if(hiddenParts != null)
+					Destroy(hiddenParts.gameObject);
 			});
 	}
     #endregion

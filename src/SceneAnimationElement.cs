@@ -38,7 +38,8 @@ public class SceneAnimationElement : SceneElementBase
 
 	private void Start()
 	{
-		GameColorManager.Instance.OnColorChanged += ApplyColorChanges;
+		if(changeColor)
+			GameColorManager.Instance.OnColorChanged += ApplyColorChanges;
 
 		trans = transform;
 		scale1 = trans.localScale;
@@ -108,7 +109,7 @@ public class SceneAnimationElement : SceneElementBase
 
 	private void Update()
 	{
-		if(factor < 1)
+		if(changeColor && factor < 1)
 		{
 			factor = Mathf.Lerp(factor, 1.01f, speed * Time.deltaTime);
 			mat.color = Color.Lerp(color0, targetColor, factor);
@@ -117,6 +118,12 @@ public class SceneAnimationElement : SceneElementBase
 
 		if(trans.position.y < positionDisableTrigger)
 			gameObject.SetActive(false);
+	}
+
+	private void OnDestroy()
+	{
+		if(GameColorManager.Instance)
+			GameColorManager.Instance.OnColorChanged -= ApplyColorChanges;
 	}
 
     private void OnBecameInvisible()

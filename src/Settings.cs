@@ -176,6 +176,11 @@ public class Settings : MonoBehaviour {
         Translator.LanguageChanged += HandleLanguageChanged;
     }
 
+    void OnDestroy()
+    {
+        Translator.LanguageChanged -= HandleLanguageChanged;
+    }
+
     void HandleLanguageChanged(string lang)
     {
         UpdateTxts();

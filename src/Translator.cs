@@ -54,7 +54,7 @@ public static class Translator
         { "ES","Spanish" },
         { "ES-MX","Spanish" },
         { "PT","Portuguese" },
-        { "PT-BR","Portugese" },
+        { "PT-BR","Portuguese" },
         { "IT","Italian" },
         { "DE","German" },
         { "ZH","ChineseSimplified" },
@@ -86,6 +86,7 @@ public static class Translator
         { "RO","Romanian" },
         { "HE","Hebrew" },
         { "SA","Arabic" },
+        { "AR","Arabic" },
     };
 
     private static string[] dict;
@@ -245,6 +246,10 @@ public static class Translator
         {
             newLanguageDictionary = LoadDictionary("ChineseSimplified");
         }
+        if (LanguageWillChange != null)
+        {
+            LanguageWillChange(language);
+        }
         UseDictionary(newLanguageDictionary != null ? newLanguageDictionary : defaultDict);
         rightToLeft = ((language == "Arabic" || language == "Hebrew") && newLanguageDictionary != null);
         if (newLanguageDictionary == null)
@@ -254,10 +259,6 @@ public static class Translator
         usedLanguage = language;
         PlayerPrefs.SetString(Translator_UsedLanguage, language);
 
-        if (LanguageWillChange != null)
-        {
-            LanguageWillChange(language);
-        }
         if (LanguageChanged != null)
         {
             LanguageChanged(language);

@@ -12,6 +12,8 @@ public class VideoTutorialSubPanel : VideoTutorialSubPanelBase
     [SerializeField]
     private Text text;
 
+    private RenderTexture renderTexture;
+
     protected override void Awake()
     {
         if (!VideoTutorialController.AllClipsShown)
@@ -51,10 +53,15 @@ public class VideoTutorialSubPanel : VideoTutorialSubPanelBase
             staticImageForLowMemory.gameObject.SetActive(false);
             VideoPlayer player = GetComponentInChildren<VideoPlayer>();
             RawImage image = GetComponentInChildren<RawImage>();
-            RenderTexture r = new RenderTexture(870, 1024, 0);
+            RenderTexture r = renderTexture = new RenderTexture(870, 1024, 0);
             image.texture = r;
             player.targetTexture = r;
         }
+    }
+
+    void OnDestroy()
+    {
+        Destroy(renderTexture);
     }
 
     public override void SetData(VideoTutorialController.TutorialClipData clipData, string description)
