@@ -487,7 +487,8 @@ public static class MainScene
 
     static T Add<T>(GameObject go) where T : Component
     {
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
+        T component = go.GetComponent<T>();
+        return component ? component : go.AddComponent<T>();
     }
 
     static GameObject Child(Transform parent, string name)

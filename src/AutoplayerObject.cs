@@ -63,7 +63,7 @@ public class AutoplayerObject : MonoBehaviour
 
     IEnumerator AutoplayCoroutine()
     {
-        int index = 0;
+        int index = -1;
         bool run = true;
 
         float startTime = GameTimer.Instance.GameTime;

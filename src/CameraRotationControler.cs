@@ -58,7 +58,7 @@ public class CameraRotationControler : MonoBehaviour {
             eulerRotations = new Vector3[size];
             cameraDistance = new float[size];
 
-            for (int i = 0; i < 2; i++)
+            for (int i = 0; i < 2 && i < size; i++)
             {
                 interpolateRotation[i] = true;
                 eulerRotations[i] = eulerRotationDefault;

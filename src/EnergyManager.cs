@@ -67,6 +67,7 @@ public class EnergyManager : MonoBehaviour
         get { return currentEnergy; }
         set
         {
+            int previousEnergy = currentEnergy;
             currentEnergy = value;
             if (currentEnergy < 0)
                 currentEnergy = 0;
@@ -81,7 +82,7 @@ public class EnergyManager : MonoBehaviour
                 energyCountTxt[i].text = GetCurrentEnerdyCounterString();
             }
 
-            if (currentEnergy == 0)
+            if (currentEnergy == 0 && previousEnergy > 0)
             {
                 ExponeaManager.Instance.TrackEvent(ExponeaManager.Event.run_out_of_lives);
             }
@@ -265,6 +266,7 @@ public class EnergyManager : MonoBehaviour
         }
         else
         {
+            GameTimer.Instance.OnTimeFromServerRecieved -= StartDisableInfinite24hCor;
             GameTimer.Instance.OnTimeFromServerRecieved += StartDisableInfinite24hCor;
             GameTimer.Instance.StartTimeFromServerRequest();
         }
@@ -395,6 +397,7 @@ public class EnergyManager : MonoBehaviour
             }
         }
 
+        GameManager.Instance.OnGameStart -= HandleGameStart;
         GameManager.Instance.OnGameStart += HandleGameStart;
 
         if (PluginManager.IsPluginManagerReady)

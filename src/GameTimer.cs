@@ -555,7 +555,7 @@ public class GameTimer : MonoBehaviour
         }
         while (tmp > slowDownMinValue);
         Time.timeScale = slowDownMinValue;
-        musicSource.pitch = 0;
+        musicSource.pitch = slowDownMinValue;
     }
 
     public void DisableSlowDown()
@@ -601,6 +601,10 @@ public class GameTimer : MonoBehaviour
                 OnTimeFromServerRecieved(System.DateTime.Now.ToUniversalTime());
             }
             yield break;
+        }
+        finally
+        {
+            www.Dispose();
         }
         if (OnTimeFromServerRecieved != null)
         {

@@ -162,6 +162,8 @@ public class PlayerMovingTowards : MonoBehaviour
 
 
         currentPlayerBrick = null;
+        StopAllCoroutines();
+        waiting = false;
 
         enabled = false;
     }

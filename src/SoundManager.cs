@@ -30,6 +30,7 @@ public class SoundManager : MonoBehaviour
     public string sfxPath = "Audio/Sfx/";
     public AudioSource[] sfxSources;
     public int sfxSourcesCount = 4;
+    public float randomPitchRange = 0.05f;
 
     public bool music_on = true;
     public bool sfx_on = true;
@@ -87,6 +88,7 @@ public class SoundManager : MonoBehaviour
         source.Stop();
         source.clip = clip;
         source.volume = volume;
+        source.pitch = randomPitch ? 1f + Random.Range(-randomPitchRange, randomPitchRange) : 1f;
         source.Play();
     }
 
