@@ -42,4 +42,14 @@ public class AdsTests : GameTest
         Assert.Equal(0, Interstitials);
         Assert.False(PluginsBinding.Instance.noAdsObjectsToDisableAfterRemovingAds[0].activeSelf);
     }
+
+    [Fact]
+    public void AVideoAskedForBeforeThePlugInManagerIsReadyLeavesNoWaitingScreen()
+    {
+        LeaveFirstStartTutorial();
+        PluginManager.Reset(); // not ready, as before its first report
+        PluginsBinding.Instance.ShowVideo(PluginsBinding.BonusType.addDiamonds);
+        Cmd("wait 1");
+        Assert.Equal(B.levelSelect, Board);
+    }
 }

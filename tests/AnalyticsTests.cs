@@ -18,6 +18,17 @@ public class AnalyticsTests : GameTest
     const string ToLevelSelect = "wait 1|press Next|wait 1|press Next|wait 1";
 
     [Fact]
+    public void TheInstallTimeIsAUnixTimeKeptByTheNextLaunch()
+    {
+        Start();
+        var installTimes = Events("BELNEREN dancingball_games_public").Select(e => long.Parse(e["installtime"])).ToList();
+        Assert.Equal(2, installTimes.Count);
+        Assert.Equal(installTimes[0], installTimes[1]);
+        long now = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        Assert.InRange(installTimes[0], now - 60, now);
+    }
+
+    [Fact]
     public void AFailedRunAndTheBoardsOpenedOnTheWayAreReported()
     {
         Cmd((ToLevelSelect + "|press Settings|wait 1|back|wait 1.5|press Play|wait 2|press Start|wait 8").Split('|'));

@@ -64,6 +64,19 @@ public class ShareTests : GameTest
     }
 
     [Fact]
+    public void UpdatePopupUpdateNowOpensTheStoreAndFinishes()
+    {
+        File.WriteAllText(Path.Combine(dataDir, "remote.txt"), "UPDATE_POPUP_ON=TRUE\nappId=com.example.game\n");
+        Start();
+        var etcetera = UnityEngine.Object.FindObjectOfType<AndroidEtceteraProvider>();
+        bool finished = false;
+        etcetera.UpdatePopupFinnishedEvent += () => finished = true;
+        etcetera.ShowUpdatePopup("2.0", "New levels");
+        Assert.Contains(StoreUrl, Printed("dialog Update Now"));
+        Assert.True(finished);
+    }
+
+    [Fact]
     public void RateMeNeedsAWinShowsOnceNoJustClosesAndShareFollowsTheRemoteConfig()
     {
         GameDataManager.Instance.SetIntPerLevelPrefs(GameDataManager.PrefsType.progress, 0, 100); // Prelude done in an earlier run

@@ -73,10 +73,12 @@ public class ShopTests : GameTest
         Cmd("press Lottery");
         OpenCrate("HatCrate");
         Assert.Contains("text RolledName: Crown", Screen);
-        Cmd("press UseHat", "wait 2");
+        Cmd("press UseHat", "press Lottery");
+        OpenCrate("BallCrate"); // rolled while the hat hides
+        Assert.NotNull(GameObject.Find("BallRuby(Clone)"));
         Assert.Equal(1, Shop.CurrentHatIndex);
         Assert.Equal("Crown", Shop.LastUnlockedHatName());
-        Assert.Equal(diamonds - 600, Diamonds);
+        Assert.Equal(diamonds - 700, Diamonds);
     }
 
     [Fact]
