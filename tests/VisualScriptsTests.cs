@@ -28,8 +28,8 @@ public class VisualScriptsTests
         Assert.Equal(new Vector3(2, 2, 2), go.transform.localScale);
     }
 
-    // A canvas child at (0, 100) with these anims, built inactive so that their fields are set before Awake.
-    static GameObject CanvasChild(params System.Type[] anims)
+    // A canvas child at (0, 100) with these components, built inactive so that their fields are set before Awake.
+    static GameObject CanvasChild(params System.Type[] components)
     {
         var canvas = new GameObject("canvas");
         canvas.AddComponent<RectTransform>().sizeDelta = new Vector2(1080, 1920);
@@ -39,7 +39,7 @@ public class VisualScriptsTests
         go.AddComponent<RectTransform>().sizeDelta = new Vector2(100, 100);
         go.transform.SetParent(canvas.transform, false);
         go.transform.localPosition = new Vector3(0, 100, 0);
-        foreach (var anim in anims) go.AddComponent(anim);
+        foreach (var component in components) go.AddComponent(component);
         return go;
     }
 
