@@ -49,7 +49,7 @@ public class LanguageManager : MonoBehaviour
             System.Array.Resize(ref languageButtons, languages.Count);
             for (int i = oldLength; i < languageButtons.Length; i++)
             {
-                GameObject copy = Instantiate(languageButtons[0].gameObject) as GameObject;
+                GameObject copy = Instantiate(languageButtons[0].gameObject);
                 copy.transform.SetParent(languageButtons[0].transform.parent, false);
                 languageButtons[i] = copy.GetComponent<Button>();
             }

@@ -585,7 +585,7 @@ public class MissionsManager : MonoBehaviour
             }
             else
             {
-                int maxComboAndMissionValueRatio = (int)(((float)(GameDataManager.Instance.GetLevelMaxCombo(levelID, extremeMode) * 100) / (float)LevelManager.Instance.levelsInfoList[LevelManager.Instance.GetLevelIndexWithLevelID(levelID)].LevelInfoDataRef.levelInfo.maxCombo));
+                int maxComboAndMissionValueRatio = (int)(((float)(GameDataManager.Instance.GetLevelMaxCombo(levelID, extremeMode) * 100) / LevelManager.Instance.levelsInfoList[LevelManager.Instance.GetLevelIndexWithLevelID(levelID)].LevelInfoDataRef.levelInfo.maxCombo));
                 int tmp1 = 0;
                 while (missionParameters[missionID].missionValues[missionValueIndex] < maxComboAndMissionValueRatio)
                 {

@@ -147,7 +147,7 @@ public class PerfectTimeManager : MonoBehaviour
             Vector3 crownPosition = GetActiveCrownPosition();
             CrownsCount++;
             SceneDiamondsRewardManager.Instance.AddDiamondsRewardIfNeed(
-                (SceneDiamondsRewardManager.LevelDiamondRewardType)((int)SceneDiamondsRewardManager.LevelDiamondRewardType.crown_1 + CrownsCount - 1),
+                SceneDiamondsRewardManager.LevelDiamondRewardType.crown_1 + CrownsCount - 1,
                 crownPosition, GameManager.Instance.UseHardMode);
         }
     }

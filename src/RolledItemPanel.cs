@@ -82,7 +82,7 @@ public class RolledItemPanel : MonoBehaviour {
 		}
 
 		RolledItem = item;
-		rolledObject = (GameObject)Instantiate(item.prefab);
+		rolledObject = Instantiate(item.prefab);
 
 		Utils.SetLayerRecursive(rolledObject.transform, rolledItemParent.gameObject.layer);
 

@@ -49,7 +49,7 @@ public class SceneDiamondsRewardManager : MonoBehaviour {
 				diamonds[i] = diamond;
 			else
 			{
-				diamonds[i] = Instantiate(diamond) as DiamondOnPath;
+				diamonds[i] = Instantiate(diamond);
 				diamonds[i].transform.SetParent(transform, false);
 			}
 

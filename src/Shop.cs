@@ -347,7 +347,7 @@ public class Shop : MonoBehaviour
 
     private static Transform InstantiateItem(CosmeticItem item)
     {
-        var go = (GameObject)Instantiate(item.prefab);
+        var go = Instantiate(item.prefab);
         go.name = item.itemName;
         go.SetActive(true);
         return go.transform;
