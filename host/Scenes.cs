@@ -8,11 +8,8 @@ public static class Scenes
     {
         PluginManager.Reset();
         SceneManager.RegisterScene(LevelManager.mainSceneName, MainScene.Build);
-        foreach (Levels.Def def in Levels.All)
-        {
-            Levels.Def level = def;
+        foreach (Levels.Def level in Levels.All)
             SceneManager.RegisterScene(level.name, () => Levels.Build(level));
-        }
         SceneManager.LoadScene(LevelManager.mainSceneName);
         PluginManager.Init();
     }

@@ -61,8 +61,7 @@ internal static class BELNERENInfocCalls
 
     public static void GameShowClose()
     {
-        var time = DateTime.Now - startTime;
-        double survivalTime = time.TotalSeconds;
+        double survivalTime = (DateTime.Now - startTime).TotalSeconds;
         var parameters = new Dictionary<string, string>();
         parameters.Add("uptime", getUnixTimestamp().ToString());
         parameters.Add("survival_time", survivalTime.ToString());

@@ -385,10 +385,9 @@ public class GameTimer : MonoBehaviour
     void InitLevel(int id)
     {
         currentLevelID = id;
-        float normalizedSpeed = (float)beatStepsInterval;
         currentBPM = LevelManager.Instance.currentLevelInfo.BPM;
         float QuartNoteValue = 60f / currentBPM;
-        currentStepInterval = 60f / currentBPM / normalizedSpeed;
+        currentStepInterval = 60f / currentBPM / beatStepsInterval;
 
         nextStepTime = currentStepInterval + StartTime;
         nextStepInputTime = nextStepTime + currentStepInterval * 0.1f;

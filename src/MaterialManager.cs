@@ -131,8 +131,7 @@ public class MaterialManager : MonoBehaviour
             {
                 int x = (int)(newMesh.uv[i].x * tex.width);
                 int y = (int)(newMesh.uv[i].y * tex.height);
-                Color col = tex.GetPixel(x, y);
-                colors[i] = col;
+                colors[i] = tex.GetPixel(x, y);
             }
         }
         else

@@ -114,12 +114,10 @@ public class RolledItemPanel : MonoBehaviour {
 		Utils.ResetTransform(partsParent);
 		partsParent.localScale = Vector3.one * 3.7f;
 
-		GameObject newGo;
 		GameObject go;
 
-		newGo = new GameObject ("PartsBackground");
-		newGo.layer = LayerMask.NameToLayer ("ShopOrtho");
-		go = newGo;
+		go = new GameObject ("PartsBackground");
+		go.layer = LayerMask.NameToLayer ("ShopOrtho");
 		go.transform.parent = partsParent;
 		go.transform.localRotation = Quaternion.identity;
 		go.transform.localScale = Vector3.one * 1.15f;
@@ -135,9 +133,8 @@ public class RolledItemPanel : MonoBehaviour {
 
 		for(int i = 0; i < parts; i++)
 		{
-			newGo = new GameObject ("PartIcon");
-			newGo.layer = LayerMask.NameToLayer ("ShopOrtho");
-			go = newGo;
+			go = new GameObject ("PartIcon");
+			go.layer = LayerMask.NameToLayer ("ShopOrtho");
 			go.transform.parent = partsParent;
 			Utils.ResetTransform(go.transform);
 			go.transform.localScale = Vector3.one;
@@ -161,9 +158,8 @@ public class RolledItemPanel : MonoBehaviour {
 
 		if(RolledItem.NeededParts > 1)
 		{
-			newGo = new GameObject ("PartsCover");
-			newGo.layer = LayerMask.NameToLayer ("ShopOrtho");
-			go = newGo;
+			go = new GameObject ("PartsCover");
+			go.layer = LayerMask.NameToLayer ("ShopOrtho");
 			go.transform.parent = partsParent;
 			go.transform.localRotation = Quaternion.identity;
 			go.transform.localScale = Vector3.one * .55f;

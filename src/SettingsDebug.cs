@@ -43,9 +43,7 @@ public class SettingsDebug : MonoBehaviour {
 		if(!allowDebug)
 			return;
 
-		bool isTouch4 = Input.touchCount >= 4;
-
-		if(isTouch4)
+		if(Input.touchCount >= 4)
 		{
 			float endCheckTime = Time.time;
 

@@ -220,8 +220,7 @@ public static class Translator
 
     private static string InsertString(string orginalString, string stringToInsert)
     {
-        orginalString = orginalString + " " + stringToInsert;
-        return orginalString;
+        return orginalString + " " + stringToInsert;
     }
 
     public static void UseLanguage(SystemLanguage language)

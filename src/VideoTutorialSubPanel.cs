@@ -53,9 +53,9 @@ public class VideoTutorialSubPanel : VideoTutorialSubPanelBase
             staticImageForLowMemory.gameObject.SetActive(false);
             VideoPlayer player = GetComponentInChildren<VideoPlayer>();
             RawImage image = GetComponentInChildren<RawImage>();
-            RenderTexture r = renderTexture = new RenderTexture(870, 1024, 0);
-            image.texture = r;
-            player.targetTexture = r;
+            renderTexture = new RenderTexture(870, 1024, 0);
+            image.texture = renderTexture;
+            player.targetTexture = renderTexture;
         }
     }
 
