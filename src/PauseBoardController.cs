@@ -29,7 +29,7 @@ public class PauseBoardController : MonoBehaviour {
 		myTxt0.text = Translator.GetValidatedString(countdownMessageKey);
 		myTxt1.text = countFrom.ToString();
 		for (int i = countFrom; i > 0; i--) {
-			yield return new WaitForSecondsRealtime(1);
+			yield return new WaitForSecondsRealtime(intervalTme);
 			if (i == 1) {                
 				this.myTxt0.text = string.Empty;
 				myTxt1.text = Translator.GetValidatedString(finalMessageKey);

@@ -79,7 +79,7 @@ public class ShareTests : GameTest
     [Fact]
     public void RateMeNeedsAWinShowsOnceNoJustClosesAndShareFollowsTheRemoteConfig()
     {
-        GameDataManager.Instance.SetIntPerLevelPrefs(GameDataManager.PrefsType.progress, 0, 100); // Prelude done in an earlier run
+        GameDataManager.Instance.SetIntPerLevelPrefs(GameDataManager.PrefsType.progress, (int)LevelManager.LevelID.Prelude, 100); // done in an earlier run
         ToLevelSelect(false);
         PlayTo(B.gameOver); // a failed run
         Cmd("press Menu", "wait 2", "press Settings", "wait 1", "press Autoplay", "back", "wait 1.5");
