@@ -50,14 +50,14 @@ public class AutoplayerObject : MonoBehaviour
     {
         times = new float[GameTimer.Instance.currentInputTab.Length];
 
-        var f = SceneLookManager.Instance.GetFirstBrick().arrayDepth;
+        var depth = SceneLookManager.Instance.GetFirstBrick().arrayDepth;
         for (int i = 0; i < times.Length; i++)
         {
-            if (GameTimer.Instance.currentInputTab.Length > f && GameTimer.Instance.currentInputTab[f])
+            if (GameTimer.Instance.currentInputTab.Length > depth && GameTimer.Instance.currentInputTab[depth])
                 times[i] = i * GameTimer.Instance.currentStepInterval + (GameTimer.Instance.currentStepInterval / 2);
             else
                 times[i] = 0;
-            f++;
+            depth++;
         }
     }
 

@@ -236,41 +236,41 @@ public class CameraRotationControler : MonoBehaviour {
             return Quaternion.Euler(GetEulerRotation(brick.arrayDepth));
         }
 
-        int itemA = brick.arrayDepth, itemB = -1, itemC = -1;
+        int depth = brick.arrayDepth, previousKeyIndex = -1, nextKeyIndex = -1;
         Quaternion rotationStart = Quaternion.identity;
 
-        if (itemA > 0)
+        if (depth > 0)
         {
-            for (int i = itemA; i > 0; i--)
+            for (int i = depth; i > 0; i--)
             {
                 if (interpolateRotation[i])
                 {
                     rotationStart = Quaternion.Euler(GetEulerRotation(i));
-                    itemB = i;
+                    previousKeyIndex = i;
                     break;
                 }
             }
         }
 
-        if (itemA < eulerRotations.Length - 1)
+        if (depth < eulerRotations.Length - 1)
         {
-            for (int i = itemA + 1; i < eulerRotations.Length; i++)
+            for (int i = depth + 1; i < eulerRotations.Length; i++)
             {
                 if (interpolateRotation[i])
                 {
-                    if (itemB != -1)
+                    if (previousKeyIndex != -1)
                     {
-                        itemC = i;
+                        nextKeyIndex = i;
                     }
                     break;
                 }
             }
         }
 
-        if (itemB != -1 && itemC != -1)
+        if (previousKeyIndex != -1 && nextKeyIndex != -1)
         {
-            rotationStart = Quaternion.Lerp(Quaternion.Euler(GetEulerRotation(itemB)), Quaternion.Euler(GetEulerRotation(itemC)),
-                (float)(itemA - itemB) / (float)(itemC - itemB));
+            rotationStart = Quaternion.Lerp(Quaternion.Euler(GetEulerRotation(previousKeyIndex)), Quaternion.Euler(GetEulerRotation(nextKeyIndex)),
+                (float)(depth - previousKeyIndex) / (float)(nextKeyIndex - previousKeyIndex));
         }
         return rotationStart;
     }
@@ -286,41 +286,41 @@ public class CameraRotationControler : MonoBehaviour {
         if (interpolateRotation[brick.arrayDepth])        
             return cameraDistance[brick.arrayDepth];        
 
-        int itemA = brick.arrayDepth, itemB = -1, itemC = -1;
+        int depth = brick.arrayDepth, previousKeyIndex = -1, nextKeyIndex = -1;
         float distance = 0f;
 
-        if (itemA > 0)
+        if (depth > 0)
         {
-            for (int i = itemA; i > 0; i--)
+            for (int i = depth; i > 0; i--)
             {
                 if (interpolateRotation[i])
                 {
                     distance = cameraDistance[i];
-                    itemB = i;
+                    previousKeyIndex = i;
                     break;
                 }
             }
         }
 
-        if (itemA < cameraDistance.Length - 1)
+        if (depth < cameraDistance.Length - 1)
         {
-            for (int i = itemA + 1; i < cameraDistance.Length; i++)
+            for (int i = depth + 1; i < cameraDistance.Length; i++)
             {
                 if (interpolateRotation[i])
                 {
-                    if (itemB != -1)
+                    if (previousKeyIndex != -1)
                     {
-                        itemC = i;
+                        nextKeyIndex = i;
                     }
                     break;
                 }
             }
         }
 
-        if (itemB != -1 && itemC != -1)
+        if (previousKeyIndex != -1 && nextKeyIndex != -1)
         {
-            distance = Mathf.Lerp(cameraDistance[itemB], cameraDistance[itemC], 
-                (float)(itemA - itemB) / (float)(itemC - itemB));
+            distance = Mathf.Lerp(cameraDistance[previousKeyIndex], cameraDistance[nextKeyIndex], 
+                (float)(depth - previousKeyIndex) / (float)(nextKeyIndex - previousKeyIndex));
         }
         return distance;
     }

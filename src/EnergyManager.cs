@@ -519,11 +519,11 @@ public class EnergyManager : MonoBehaviour
         {
             nextStepTime = Time.realtimeSinceStartup + 1;
 
-            int elapsedSeconds = timeOfNextEnergyIncrease - GameTimer.Instance.GetNowSeconds();
+            int secondsLeft = timeOfNextEnergyIncrease - GameTimer.Instance.GetNowSeconds();
 
-            if (elapsedSeconds <= 0)
+            if (secondsLeft <= 0)
             {
-                UpdateTxt(elapsedSeconds);
+                UpdateTxt(secondsLeft);
 
                 Refill();
 
@@ -535,7 +535,7 @@ public class EnergyManager : MonoBehaviour
             }
             else
             {
-                UpdateTxt(elapsedSeconds);
+                UpdateTxt(secondsLeft);
             }
 
             if (currentState == State.filling
@@ -751,9 +751,9 @@ public class EnergyManager : MonoBehaviour
     {
         if (bypassEnergyManager) return;
 
-        int packID = 20;
+        int starterPackEnergy = 20;
 
-        CurrentEnergy += packID;
+        CurrentEnergy += starterPackEnergy;
         if (CurrentEnergy >= ParametersFromConfig.GAME_START_ENERGY)
         {
             ChangeState(State.emptying);

@@ -6,17 +6,17 @@ public class EventManager : MonoBehaviour
 {
 	public static void TrackEvent(EventManager.EventType type, string levelName = "", int progress = -1)
 	{
-		string text = string.Empty;
+		string eventName = string.Empty;
 		switch (type)
 		{
 		case EventManager.EventType.main_menu_play:
-			text = "main_menu_play";
+			eventName = "main_menu_play";
 			break;
 		case EventManager.EventType.main_menu_settings:
-			text = "main_menu_settings";
+			eventName = "main_menu_settings";
 			break;
 		case EventManager.EventType.level_start:
-			text = "level_" + levelName.ToLower() + "_start";
+			eventName = "level_" + levelName.ToLower() + "_start";
 			break;
 		case EventManager.EventType.level_pass:
 			if (progress >= 100)
@@ -61,17 +61,17 @@ public class EventManager : MonoBehaviour
 			}
 			if (progress >= 10)
 			{
-				text = text + "level_" + levelName.ToLower() + "_pass_" + progress + " ";
+				eventName = eventName + "level_" + levelName.ToLower() + "_pass_" + progress + " ";
 			}
 			break;
 		case EventManager.EventType.LEVEL_START_FUNNEL_X:
-			text = "LEVEL_START_FUNNEL_" + levelName.ToLower();
+			eventName = "LEVEL_START_FUNNEL_" + levelName.ToLower();
 			break;
 		case EventManager.EventType.LEVEL_WON_FUNNEL_X:
-			text = "LEVEL_WON_FUNNEL_" + levelName.ToLower();
+			eventName = "LEVEL_WON_FUNNEL_" + levelName.ToLower();
 			break;
 		}
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(eventName))
 		{
 		}
 	}
@@ -148,10 +148,10 @@ public class EventManager : MonoBehaviour
 		{
 			EventManager.currentStartedLevelsCounter++;
 			EventManager.lastPlayedLevelID = GameManager.Instance.currentLevelID;
-			Dictionary<string, string> dictionary = new Dictionary<string, string>();
-			dictionary.Add("session_number", EventManager.lastPlayedSesionID.ToString());
-			dictionary.Add("levels_started", EventManager.currentStartedLevelsCounter.ToString());
-			AppsFlyerProvider.LogEvent("af_levels_started_per_sessions", dictionary);
+			Dictionary<string, string> parameters = new Dictionary<string, string>();
+			parameters.Add("session_number", EventManager.lastPlayedSesionID.ToString());
+			parameters.Add("levels_started", EventManager.currentStartedLevelsCounter.ToString());
+			AppsFlyerProvider.LogEvent("af_levels_started_per_sessions", parameters);
 			if (PluginsBinding.Instance.galmelorDebug)
 			{
 				Debug.Log(string.Concat(new object[]

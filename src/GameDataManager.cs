@@ -573,17 +573,17 @@ public class GameDataManager : MonoBehaviour {
 	}
 
 	//==================================
-	public static int PlayerPrefsGetInt(string key, int val = 0, bool mergeMax = true, bool useCloud = true)
+	public static int PlayerPrefsGetInt(string key, int defVal = 0, bool mergeMax = true, bool useCloud = true)
 	{
 	
 		if(!PM.CloudSave.isAvailable)
 		{
-			return ObscuredPrefs.GetInt(key, val);
+			return ObscuredPrefs.GetInt(key, defVal);
 		}
 		else
 		{
-			int prefsInt = PM.CloudSave.GetInt(key, val);
-			if(PluginsBinding.Instance.galmelorDebug && key=="revivals")Debug.Log("prefsInt = "+prefsInt+", CloudSave.GetInt(key,val) = "+PM.CloudSave.GetInt(key, val)+", def val = "+val);
+			int prefsInt = PM.CloudSave.GetInt(key, defVal);
+			if(PluginsBinding.Instance.galmelorDebug && key=="revivals")Debug.Log("prefsInt = "+prefsInt+", CloudSave.GetInt(key,val) = "+PM.CloudSave.GetInt(key, defVal)+", def val = "+defVal);
 			return prefsInt;
 		}
 	}
@@ -602,15 +602,15 @@ public class GameDataManager : MonoBehaviour {
 	}
 
 	//==================================
-	public static string PlayerPrefsGetString(string key, string val, bool useCloud = true)
+	public static string PlayerPrefsGetString(string key, string defVal, bool useCloud = true)
 	{
 		if(!PM.CloudSave.isAvailable)
 		{
-			return ObscuredPrefs.GetString(key, val);
+			return ObscuredPrefs.GetString(key, defVal);
 		}
 		else
 		{
-			return PM.CloudSave.GetString(key, val);
+			return PM.CloudSave.GetString(key, defVal);
 		}
 	}
 

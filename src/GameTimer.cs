@@ -429,12 +429,12 @@ public class GameTimer : MonoBehaviour
 
         try
         {
-            string tmpStr = (Resources.Load(LevelManager.Instance.currentLevelInfo.inputFileName) as TextAsset).text;
-            currentInputTab = new bool[tmpStr.Length];
+            string inputText = (Resources.Load(LevelManager.Instance.currentLevelInfo.inputFileName) as TextAsset).text;
+            currentInputTab = new bool[inputText.Length];
 
             for (int i = 0; i < currentInputTab.Length; i++)
             {
-                if (tmpStr[i] == '1')
+                if (inputText[i] == '1')
                 {
                     currentInputTab[i] = true;
                 }
@@ -539,20 +539,20 @@ public class GameTimer : MonoBehaviour
 
     IEnumerator SlowDownCor()
     {
-        float tmp = Time.timeScale;
+        float timeScale = Time.timeScale;
         do
         {
             yield return null;
-            tmp -= (Time.unscaledDeltaTime * slowDownSpeed);
-            if (tmp < slowDownMinValue)
+            timeScale -= (Time.unscaledDeltaTime * slowDownSpeed);
+            if (timeScale < slowDownMinValue)
             {
-                tmp = slowDownMinValue;
+                timeScale = slowDownMinValue;
             }
 
-            Time.timeScale = tmp;
-            musicSource.pitch = tmp;
+            Time.timeScale = timeScale;
+            musicSource.pitch = timeScale;
         }
-        while (tmp > slowDownMinValue);
+        while (timeScale > slowDownMinValue);
         Time.timeScale = slowDownMinValue;
         musicSource.pitch = slowDownMinValue;
     }

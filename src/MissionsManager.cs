@@ -566,10 +566,10 @@ public class MissionsManager : MonoBehaviour
             }
             else
             {
-                int tmp1 = 0;
+                int watchdogCounter = 0;
                 while (missionParameters[missionID].missionValues[missionValueIndex] < levelProgres)
                 {
-                    if (tmp1++ > 100){Debug.LogError("[GalmeLor] wd exp"); break;}
+                    if (watchdogCounter++ > 100){Debug.LogError("[GalmeLor] wd exp"); break;}
                     missionValueIndex++;
                 }
                 toReturn = missionParameters[missionID].missionValues[missionValueIndex];
@@ -586,10 +586,10 @@ public class MissionsManager : MonoBehaviour
             else
             {
                 int maxComboAndMissionValueRatio = (int)(((float)(GameDataManager.Instance.GetLevelMaxCombo(levelID, extremeMode) * 100) / LevelManager.Instance.levelsInfoList[LevelManager.Instance.GetLevelIndexWithLevelID(levelID)].LevelInfoDataRef.levelInfo.maxCombo));
-                int tmp1 = 0;
+                int watchdogCounter = 0;
                 while (missionParameters[missionID].missionValues[missionValueIndex] < maxComboAndMissionValueRatio)
                 {
-                    if (tmp1++ > 1000) { Debug.LogError("[GalmeLor] wd exp "); break; }
+                    if (watchdogCounter++ > 1000) { Debug.LogError("[GalmeLor] wd exp "); break; }
                     if (missionParameters[missionID].missionValues.Length > missionValueIndex + 1)
                     {
                         missionValueIndex++;
@@ -788,10 +788,10 @@ public class MissionsManager : MonoBehaviour
     private int GetUnlockedLevelRandomID()
     {
         int toReturn = -1;
-        int tmp1 = 0;
+        int watchdogCounter = 0;
         do
         {
-            if (tmp1++ > 1000) { Debug.LogError("[GalmeLor] wd exp"); break; }
+            if (watchdogCounter++ > 1000) { Debug.LogError("[GalmeLor] wd exp"); break; }
             toReturn = UnityEngine.Random.Range(0, LevelManager.Instance.LevelsCount);
         } while (GameDataManager.Instance.IsLevelUnlocked(toReturn) == false);
 
@@ -900,7 +900,7 @@ public class MissionsManager : MonoBehaviour
                 MissionType missionType = MissionType.Finish_Level_X_for_at_least_Y_percent;
                 for (int i = 0; i < currentActiveMissions.Length; i++)
                 {
-                    int tmp1 = 0;
+                    int watchdogCounter = 0;
                     bool useExtreme = false;
                     bool levelIsFinishedIn100Percent = false;
                     bool missionPerLevelWasNotUsedBefore = true;
@@ -908,7 +908,7 @@ public class MissionsManager : MonoBehaviour
                     {
                         do
                         {
-                            if (tmp1++ > 1000) { Debug.LogError("[GalmeLor] wd exp, i = " + i + ", usedLevels.Length = " + usedLevels.Length); break; }
+                            if (watchdogCounter++ > 1000) { Debug.LogError("[GalmeLor] wd exp, i = " + i + ", usedLevels.Length = " + usedLevels.Length); break; }
                             tmpLevelID = GetUnlockedLevelRandomID();
                             if (unlockedLevelsCount <= i)
                             {
@@ -993,12 +993,12 @@ public class MissionsManager : MonoBehaviour
                         {
                             if ((useExtreme && CanShowMission((int)MissionType.Make_at_least_combo_Y_in_level_extreme_X)) || (useExtreme == false && CanShowMission((int)MissionType.Make_at_least_combo_Y_in_level_X)))
                             {
-                                tmp1 = 0;
+                                watchdogCounter = 0;
                                 if (GameDataManager.Instance.IsLevelPerfectCombo(tmpLevelID, useExtreme))
                                 {
                                     do
                                     {
-                                        if (tmp1++ > 1000) { Debug.LogError("[GalmeLor] wd exp"); break; }
+                                        if (watchdogCounter++ > 1000) { Debug.LogError("[GalmeLor] wd exp"); break; }
                                         tmpLevelID = GetUnlockedLevelRandomID();
                                     } while (GameDataManager.Instance.IsLevelPerfectCombo(tmpLevelID, useExtreme) || usedLevels[tmpLevelID]);
 
@@ -1031,13 +1031,13 @@ public class MissionsManager : MonoBehaviour
                         {
                             dontChechIfUsedLately = true;
                         }
-                        tmp1 = 0;
+                        watchdogCounter = 0;
                         bool watchdogExpired = false;
                         do
                         {
 							do
 							{
-								if (tmp1++ > 1000) { Debug.LogError("[GalmeLor] wd exp"); watchdogExpired = true; break; }
+								if (watchdogCounter++ > 1000) { Debug.LogError("[GalmeLor] wd exp"); watchdogExpired = true; break; }
 								missionType = (MissionType)UnityEngine.Random.Range((int)MissionType.Make_X_turns_in_total, (int)MissionType.COUNT);
 							}
                             while (dontChechIfUsedLately == false && usedMissionTypes.Contains((int)missionType));

@@ -179,8 +179,8 @@ public class ParticlesManager : MonoBehaviour
 		float startLimit = 1;
 
 		Vector3 targetPosition = diamondsAnimTarget.position;
-		int i = diamondsValue / 3;
-		for (int j = 0; j < i; j++) {
+		int spritesCount = diamondsValue / 3;
+		for (int j = 0; j < spritesCount; j++) {
 			
 			startPosition.z = startLimit+minZ;
 			targetPosition.z = startLimit+minZ;
@@ -205,8 +205,8 @@ public class ParticlesManager : MonoBehaviour
 		float minZ = 0;
 		float startLimit = 1;
 		
-		int i = diamondsValue / 3;
-		for (int j = 0; j < i; j++) {	
+		int spritesCount = diamondsValue / 3;
+		for (int j = 0; j < spritesCount; j++) {	
 			startPosition.z = startLimit+minZ;
 			endPosition.z = startLimit+minZ;
 			minZ += 0.01f;

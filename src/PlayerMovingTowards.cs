@@ -49,7 +49,7 @@ public class PlayerMovingTowards : MonoBehaviour
 
     bool firstInputAfterAutoplay;
 
-    float fallingPosY;
+    float fallingSpeed;
 
     bool gameOver;
     float gameOverTime;
@@ -79,17 +79,17 @@ public class PlayerMovingTowards : MonoBehaviour
         }
     }
 
-    public void SetRenderer(bool b)
+    public void SetRenderer(bool show)
     {
         if (currentMeshRendererFixed)
         {
-            currentMeshRendererFixed.enabled = b;
+            currentMeshRendererFixed.enabled = show;
         }
         if(hatRenderers != null)
         {
             for (int i = 0; i < hatRenderers.Length; i++)
             {
-                hatRenderers[i].enabled = b;
+                hatRenderers[i].enabled = show;
             }
         }
 	}
@@ -183,7 +183,7 @@ public class PlayerMovingTowards : MonoBehaviour
         Debug.Log("[GalmeLor] PlayerMovingTowards.HandleGameStart: Time.time = " + Time.time);
 
         blockPlayerInput = false;
-        fallingPosY = gameOverSpeedMultiplierStartValue;
+        fallingSpeed = gameOverSpeedMultiplierStartValue;
 
         currentPlayerBrick.SetHighlight();
         projectorTrans.gameObject.SetActive(true);
@@ -447,8 +447,8 @@ public class PlayerMovingTowards : MonoBehaviour
 
         if(beforeGameover)
         {
-            targetPoint.y -= fallingPosY;
-            fallingPosY += fallingAcceleration;
+            targetPoint.y -= fallingSpeed;
+            fallingSpeed += fallingAcceleration;
             if (targetPoint.y < gameOverTriggerPosY)
             {
                 GameManager.Instance.GameOver(GameManager.GameOverType.explosion);
@@ -497,10 +497,10 @@ public class PlayerMovingTowards : MonoBehaviour
 
                     if (!TutorialManager.Instance.GameOverProtection)
                     {
-                        Vector3 fromHighHalf = currentPlayerBrick.trans.position - currentPlayerBrick.prevBrick.trans.position;
-                        Vector3 toTransformHalf = trans.position - currentPlayerBrick.trans.position;
+                        Vector3 prevToCurrentBrick = currentPlayerBrick.trans.position - currentPlayerBrick.prevBrick.trans.position;
+                        Vector3 brickToBall = trans.position - currentPlayerBrick.trans.position;
 
-                        if (Vector3.Dot(toTransformHalf, fromHighHalf) > 0)
+                        if (Vector3.Dot(brickToBall, prevToCurrentBrick) > 0)
                         {
                             ExponeaManager.Instance.endLevelParameters.deathCause = ExponeaManager.EndLevelParameters.DeathCause.missed_turn;
                             GameManager.Instance.GameOver(GameManager.GameOverType.defaultFalling);

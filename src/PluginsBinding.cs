@@ -216,7 +216,7 @@ public class PluginsBinding : MonoBehaviour
 		Invoke("InitializeInapps", 3);
 	}
 
-	void HandleLevelLoadingStart (int i1)
+	void HandleLevelLoadingStart (int levelID)
 	{
 		if(PluginManager.IsPluginManagerReady)
 		{

@@ -88,14 +88,14 @@ public class RolledItemPanel : MonoBehaviour {
 
 		rolledObject.transform.parent = rolledItemParent;
 
-		var b = rolledObject.GetComponentInChildren<MeshFilter>().sharedMesh.bounds;
+		var bounds = rolledObject.GetComponentInChildren<MeshFilter>().sharedMesh.bounds;
 
 		rolledObject.transform.localPosition = Vector3.zero;
-		var max = Mathf.Max(Mathf.Max(b.size.x, b.size.y), b.size.z);
+		var max = Mathf.Max(Mathf.Max(bounds.size.x, bounds.size.y), bounds.size.z);
 		var scale = BIG_SIZE / max;
 
 		rolledObject.transform.localScale = Vector3.one * scale;
-		rolledObject.transform.localPosition = Vector3.down * b.center.z * scale;
+		rolledObject.transform.localPosition = Vector3.down * bounds.center.z * scale;
 
 		isItemNew = isNew;
 
@@ -180,11 +180,11 @@ public class RolledItemPanel : MonoBehaviour {
 
 		if(isItemNew && RolledItem.IsUnlocked)
 		{
-			var col = baseBgColors[0] * 0.3f;
-			col.a = 1;
-			var col2 = baseBgColors[1] * 0.3f;
-			col2.a = 1;
-			mgr.SetBgGradientColors(col, col2);
+			var topColor = baseBgColors[0] * 0.3f;
+			topColor.a = 1;
+			var bottomColor = baseBgColors[1] * 0.3f;
+			bottomColor.a = 1;
+			mgr.SetBgGradientColors(topColor, bottomColor);
 		}
 
 		tapToOpenObject.SetActive(false);
@@ -225,13 +225,13 @@ public class RolledItemPanel : MonoBehaviour {
 			for(int i = 0; i < labelsParents.Length; i++)
 				labelsParents[i].Hide();
 
-            System.Action<float> u = (value) =>
+            System.Action<float> onUpdate = (value) =>
             {
                 glowingBallSprite.color = new Color(1, 1, 1, 1 - value);
                 glowingBallSprite.transform.localScale = Vector3.Lerp(Vector3.one * 2.1f, Vector3.one * 3.5f, value);
             };
 
-            LeanTween.value(base.gameObject, u, 0, 1, 1f).setOnComplete(() =>
+            LeanTween.value(base.gameObject, onUpdate, 0, 1, 1f).setOnComplete(() =>
 			    {
 				glowingBallSprite.gameObject.SetActive(false);
                 Shop.Instance.ShowLottery();

@@ -23,7 +23,7 @@ public class RotateScrollerBalls : MonoBehaviour {
 	private Vector3 selectedRotationSpeed;
 	private Vector3 vZero;
 
-	private Quaternion ident;
+	private Quaternion defaultLocalRotation;
 
 	private Scroller scroller;
 
@@ -46,7 +46,7 @@ public class RotateScrollerBalls : MonoBehaviour {
 		selectedBall = 0;
 		prevSelectedBall = -1;
 		vZero = Vector3.zero;
-		ident = Quaternion.Euler(defaultRotation);
+		defaultLocalRotation = Quaternion.Euler(defaultRotation);
 	}
 
 	#endregion
@@ -85,7 +85,7 @@ public class RotateScrollerBalls : MonoBehaviour {
 		{
 			if(!(dontRotateFirst && prevSelectedBall == 0))
 			{
-                items[prevSelectedBall].localRotation = Quaternion.Lerp(items[prevSelectedBall].localRotation, ident, Time.deltaTime * lerpRotationFactor);
+                items[prevSelectedBall].localRotation = Quaternion.Lerp(items[prevSelectedBall].localRotation, defaultLocalRotation, Time.deltaTime * lerpRotationFactor);
 			}
 		}
 		if(!(dontRotateFirst && selectedBall == 0))
