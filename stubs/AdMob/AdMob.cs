@@ -47,13 +47,13 @@ public static class AdMobAndroidManager
 
 public static class AdMobAndroid
 {
-    static string interstitialLoaded;
-    static string rewardedLoaded;
+    static string loadedInterstitialId;
+    static string loadedRewardedId;
     static string[] testDevices = new string[0];
 
     internal static void Reset()
     {
-        interstitialLoaded = rewardedLoaded = null;
+        loadedInterstitialId = loadedRewardedId = null;
         AdMobAndroidManager.Reset();
     }
 
@@ -68,41 +68,41 @@ public static class AdMobAndroid
 
     public static void requestInterstitial(string adUnitId)
     {
-        interstitialLoaded = adUnitId;
+        loadedInterstitialId = adUnitId;
         AdMobAndroidManager.InterstitialReceived();
     }
 
     public static bool isInterstitialReady()
     {
-        return interstitialLoaded != null;
+        return loadedInterstitialId != null;
     }
 
     public static void displayInterstitial()
     {
-        if (interstitialLoaded == null)
+        if (loadedInterstitialId == null)
         {
             return;
         }
-        Debug.Log("[ads] AdMob interstitial " + interstitialLoaded + " shown" + (testDevices.Length > 0 ? " (test ad)" : ""));
-        interstitialLoaded = null;
+        Debug.Log("[ads] AdMob interstitial " + loadedInterstitialId + " shown" + (testDevices.Length > 0 ? " (test ad)" : ""));
+        loadedInterstitialId = null;
         AdMobAndroidManager.InterstitialShown();
     }
 
     public static void requestRewardBasedAd(string adUnitId)
     {
-        rewardedLoaded = adUnitId;
+        loadedRewardedId = adUnitId;
         AdMobAndroidManager.RewardBasedAdReceived();
     }
 
     public static void showRewardBasedAd()
     {
-        if (rewardedLoaded == null)
+        if (loadedRewardedId == null)
         {
             AdMobAndroidManager.RewardBasedAdFailed("no rewarded video loaded");
             return;
         }
-        Debug.Log("[ads] AdMob rewarded video " + rewardedLoaded + " watched" + (testDevices.Length > 0 ? " (test ad)" : ""));
-        rewardedLoaded = null;
+        Debug.Log("[ads] AdMob rewarded video " + loadedRewardedId + " watched" + (testDevices.Length > 0 ? " (test ad)" : ""));
+        loadedRewardedId = null;
         AdMobAndroidManager.RewardBasedAdWatched("coins", 1f);
     }
 }

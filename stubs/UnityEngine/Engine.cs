@@ -236,8 +236,8 @@ namespace UnityEngine
                     if (mb != null) CallMessage(mb, MessagesOf(mb.GetType()).Awake);
                     if (c.destroyed || !g.activeInHierarchy) continue;
                 }
-                bool should = !(c is Behaviour b) || b.enabledFlag;
-                if (should && !c.enabledState)
+                bool shouldBeEnabled = !(c is Behaviour b) || b.enabledFlag;
+                if (shouldBeEnabled && !c.enabledState)
                 {
                     c.enabledState = true;
                     if (mb != null)
@@ -247,7 +247,7 @@ namespace UnityEngine
                     }
                     else c.started = true;
                 }
-                else if (!should && c.enabledState)
+                else if (!shouldBeEnabled && c.enabledState)
                 {
                     c.enabledState = false;
                     if (mb != null) CallMessage(mb, MessagesOf(mb.GetType()).OnDisable);
@@ -411,10 +411,10 @@ namespace UnityEngine
                     if (co.stack.Count == 0) { Finish(co); return; }
                     continue;
                 }
-                object y = top.Current;
+                object yielded = top.Current;
                 co.waitFrame = frameCount;
                 co.waitTarget = null;
-                switch (y)
+                switch (yielded)
                 {
                     case IEnumerator nested:
                         co.stack.Push(nested);
