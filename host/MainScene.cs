@@ -8,8 +8,8 @@ using UnityEngine.UI;
 using B = BoardManager.Board;
 
 // The "Main" scene, built in code the way the real scene holds it: a GameObject for each manager and controller,
-// the boards in BoardManager.Board order under the canvas, and the Texts and Buttons the jobs read and press.
-// Each Button calls the method the game's button calls. References the scene would fill and that no job reads
+// the boards in BoardManager.Board order under the canvas, and the Texts and Buttons that the commands read and press.
+// Each Button calls the method the game's button calls. References the scene would fill and that nothing here reads
 // are filled last with plain objects (Fill), as Unity's serialisation never leaves them null.
 public static class MainScene
 {
