@@ -258,7 +258,10 @@ public static class MainScene
         }
         var prices = PluginsBinding.Instance.priceTexts = new Text[Enum.GetValues(typeof(PluginsBinding.ProductName)).Length];
         for (int i = 0; i < prices.Length; i++)
-            prices[i] = Label(Panel(i < (int)PluginsBinding.ProductName.smallDiamondsPack ? B.energy : i < (int)PluginsBinding.ProductName.revivePack1 ? B.diamondShop : B.reviveShop), (PluginsBinding.ProductName)i + "Price");
+        {
+            var product = (PluginsBinding.ProductName)i;
+            prices[i] = Label(Panel(product < PluginsBinding.ProductName.smallDiamondsPack ? B.energy : product < PluginsBinding.ProductName.revivePack1 ? B.diamondShop : B.reviveShop), product + "Price");
+        }
         diamonds.diamondsForVideoButtonObject = Btn(p, "DiamondsForVideo", diamonds.BuyDiamondsForVideo).gameObject;
         Btn(p, "Back", back);
 
